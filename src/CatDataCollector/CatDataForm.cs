@@ -1,0 +1,487 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+
+using CatCommon.ExceptionLog;
+using CatCommon.LanguageData;
+
+using CatDataCollector.CatDataEvent;
+using CatDataCollector.CatDataTable;
+using CatDataCollector.FieldChooserForm;
+using CatDataCollector.ReferenceControl;
+using CatDataCollector.DataFilterForm;
+using CatDataCollector.OptionsForm;
+using CatDataCollector.PleaseWaitForm;
+using CatDataCollector.PopulateProcess;
+using CatDataCollector.ReferenceProcess;
+
+using EmbeddedResources;
+
+namespace CatDataCollector
+{
+    public partial class CatDataForm : Form
+    {
+        /// <summary>
+        /// XML namespace URIs of KML 2.2 and of its Google extension schema.
+        /// </summary>
+        private const String KmlNamespace = "http://www.opengis.net/kml/2.2";
+        private const String GoogleExtNamespace = "http://www.google.com/kml/ext/2.2";
+
+        private FieldChooserForm.FieldChooserForm fieldChooser;
+        private DataFilterForm.DataFilterForm dataFilter;
+        private OptionsForm.OptionsForm options;
+        private PleaseWaitForm.PleaseWaitForm waitForm;
+        private ReferenceControl.ReferenceControl referenceControl;
+        private ToolStripControlHost referenceHost;
+        private ToolStripDropDown referenceDropDown;
+
+        private string populateText;
+        private string filterText;
+        private string freeTextValue;
+
+        private Thread populateWorker;
+        private ManualResetEvent populateStarted;
+        private ManualResetEvent populateFinished;
+        public PopulateThreadFinished mPopulateThreadFinished;
+
+        private Thread referenceWorker;
+        private ManualResetEvent referenceStarted;
+        private ManualResetEvent referenceFinished;
+        public ReferenceThreadFinished mReferenceThreadFinished;
+
+        private Thread populateThread;
+        private ManualResetEvent exportStart;
+        private ManualResetEvent exportDone;
+        public FilterThreadFinished mExportThreadFinished;
+
+        private string pendingStatus;
+        private bool exitRequested;
+
+        private IContainer components;
+        private ToolStrip mainToolStrip;
+        private ToolStripButton filterButton2;
+        private DataGridView dataGrid;
+        private StatusStrip statusBar;
+        private SaveFileDialog exportDialog;
+        private ToolStripStatusLabel statusLabel;
+        private ToolStripButton filterButton;
+        private ToolStripDropDownButton exportDropDownButton;
+        private ToolStripMenuItem exportSelectedMenuItem;
+        private ToolStripMenuItem exportAllMenuItem;
+        private ToolStripSeparator menuSeparator;
+        private ToolStripMenuItem exportReferenceMenuItem;
+        private ToolStripButton chooseFieldsButton;
+        private ToolStripSeparator secondSeparator;
+        private ToolStripButton kmlButton;
+        private ToolStripDropDownButton referenceButton;
+        private ToolStripSeparator firstSeparator;
+
+        /// <summary>
+        /// Field initializers run before the constructor body, so these strings are read once when
+        /// the form is created. Later language changes in ApplyLanguageText do not update them.
+        /// </summary>
+        private string localizedText01 = StringTable.ReadString(16526);
+        private string localizedText02 = StringTable.ReadString(16553);
+        private string localizedText03 = StringTable.ReadString(16568);
+        private string localizedText04 = StringTable.ReadString(16595);
+        private string freeTextColumn = StringTable.ReadString(16620);
+        private string dateColumn = StringTable.ReadString(11209);
+        private string descriptionColumn = StringTable.ReadString(11218);
+        private string localizedText08 = StringTable.ReadString(13005);
+        private string labelColumn = StringTable.ReadString(14706);
+        private string localizedText10 = StringTable.ReadString(12963);
+        private string localizedText11 = StringTable.ReadString(16639);
+        private string localizedText12 = StringTable.ReadString(16650);
+        private string localizedText13 = StringTable.ReadString(16661);
+        private string localizedText14 = StringTable.ReadString(16686);
+        private string localizedText15 = StringTable.ReadString(12812);
+        private string localizedText16 = StringTable.ReadString(12803);
+        private string localizedText17 = StringTable.ReadString(12782);
+        private string localizedText18 = StringTable.ReadString(16703);
+        private string localizedText19 = StringTable.ReadString(13133);
+        private string localizedText20 = StringTable.ReadString(13218);
+        private string localizedText21 = StringTable.ReadString(13049);
+        private string localizedText22 = StringTable.ReadString(13028);
+        private string localizedText23 = StringTable.ReadString(13160);
+        private string localizedText24 = StringTable.ReadString(13078);
+        private string localizedText25 = StringTable.ReadString(13108);
+        private string localizedText26 = StringTable.ReadString(13259);
+        private string localizedText27 = StringTable.ReadString(13302);
+        private string localizedText28 = StringTable.ReadString(13345);
+        private string localizedText29 = StringTable.ReadString(13394);
+        private string localizedText30 = StringTable.ReadString(16738);
+        private string localizedText31 = StringTable.ReadString(16759);
+        private string localizedText32 = StringTable.ReadString(16780);
+        private string localizedText33 = StringTable.ReadString(16801);
+        private string localizedText34 = StringTable.ReadString(16822);
+        private string localizedText35 = StringTable.ReadString(207);
+        private string accuracyColumn = StringTable.ReadString(16839);
+        private string altitudeColumn = StringTable.ReadString(16878);
+        private string localizedText38 = StringTable.ReadString(16895);
+        private string localizedText39 = StringTable.ReadString(16906);
+        private string localizedText40 = StringTable.ReadString(16925);
+        private string localizedText41 = StringTable.ReadString(16940);
+        private string localizedText42 = StringTable.ReadString(16963);
+        private string localizedText43 = StringTable.ReadString(16978);
+        private string localizedText44 = StringTable.ReadString(17019);
+        private string localizedText45 = StringTable.ReadString(17048);
+        private string latitudeColumn = StringTable.ReadString(17065);
+        private string localizedText47 = StringTable.ReadString(17084);
+        private string headingColumn = StringTable.ReadString(17113);
+        private string localizedText49 = StringTable.ReadString(17128);
+
+        public CatDataForm()
+        {        
+            // Initialised before InitializeComponent, so the flag is defined before any
+            // designer-wired handler can run.
+            exitRequested = false;
+
+            InitializeComponent();
+
+            //
+            // Populate logic
+            //
+            populateStarted = new ManualResetEvent(false);
+            populateFinished = new ManualResetEvent(false);
+
+            // FinishPopulate is exposed through this public delegate. It sets the grid's data
+            // source and closes the wait form, so it must run on the UI thread.
+            mPopulateThreadFinished = new PopulateThreadFinished(FinishPopulate);
+
+            //
+            // Reference logic
+            //
+            referenceStarted = new ManualResetEvent(false);
+            referenceFinished = new ManualResetEvent(false);
+
+            // FinishReference touches the grid and the wait form, so whatever invokes this
+            // delegate must marshal to the UI thread.
+            mReferenceThreadFinished = new ReferenceThreadFinished(FinishReference);
+
+            //
+            // Filter logic
+            //
+            exportStart = new ManualResetEvent(false);
+            exportDone = new ManualResetEvent(false);
+
+            mExportThreadFinished = new FilterThreadFinished(FilterFinished);
+
+            //
+            // Instantiate field chooser
+            // 
+            fieldChooser = new FieldChooserForm.FieldChooserForm();
+            // The field chooser, filter and options forms all use this handler, so any change in
+            // them reloads the whole grid from the database.
+            fieldChooser.SetDisplayEvent(new CatDataEvent.CatDataEvent.DisplayEventHandler(HandleDisplayChanged));
+
+            //
+            // Instantiate data filter
+            //
+            dataFilter = new DataFilterForm.DataFilterForm();
+            dataFilter.SetDisplayEvent(new CatDataEvent.CatDataEvent.DisplayEventHandler(HandleDisplayChanged));
+
+            //
+            // Instantiate options form
+            //
+            options = new OptionsForm.OptionsForm();
+            options.SetDisplayEvent(new CatDataEvent.CatDataEvent.DisplayEventHandler(HandleDisplayChanged));
+
+            //
+            // Create the please wait form
+            //
+            waitForm = new PleaseWaitForm.PleaseWaitForm();
+
+            //
+            // Default values
+            //
+            pendingStatus = String.Empty;
+            populateText = String.Empty;
+            filterText = String.Empty;
+            freeTextValue = String.Empty;
+
+            //
+            // Initialize reference control and dropdown
+            //
+            referenceControl = new ReferenceControl.ReferenceControl();
+            // A ToolStripControlHost lets the reference user control sit inside a
+            // ToolStripDropDown item list.
+            referenceHost = new ToolStripControlHost(referenceControl);
+            referenceDropDown = new ToolStripDropDown();            
+            referenceControl.SetReferenceEvent(new CatDataEvent.CatDataEvent.ReferenceEventHandler(OnReferenceChanged));
+            referenceDropDown.Items.Add(referenceHost);
+            // referenceButton is created by InitializeComponent, so this assignment has to come
+            // after it.
+            referenceButton.DropDown = referenceDropDown;
+
+        }// CatDataForm method
+
+        private void HandleFormLoad(object sender, EventArgs e)
+        {
+            try
+            {
+                if (exitRequested)
+                {
+                    Application.Exit();
+                }
+
+                // StartPopulate blocks until the wait form closes, so the language text is applied
+                // only after the first load has finished.
+                StartPopulate();
+                ApplyLanguageText(this, new EventArgs());
+            }
+            catch (Exception ex)
+            {
+                // Load errors are logged and swallowed, so the form still opens with whatever the
+                // grid holds.
+                ExceptionLog.Instance.Write(StringTable.ReadString(4726), ex);
+            }
+        }
+
+        //
+        // ApplyLanguageText updates the language of the form
+        //
+        private void ApplyLanguageText(object sender, EventArgs e)
+        {
+
+            try
+            {
+                this.Text = LanguageData.Instance.GetTagFromName("catDataForm", "Category 15 - Data Collection");
+
+                //
+                // Complex ToolStrip Items
+                //
+                referenceButton.Text = LanguageData.Instance.GetTagFromName("referenceToolStripDropdownButton", "Reference") + ": ";
+                referenceButton.ToolTipText = LanguageData.Instance.GetTagFromName("referenceToolStripDropDownButtonTooltip", "Click on drop down to change or create new reference");
+
+                //
+                // ToolStripButtons
+                //
+                filterButton2.Text = LanguageData.Instance.GetTagFromName("exportData", "Export");
+                filterButton2.ToolTipText = LanguageData.Instance.GetTagFromName("exportDataTooltip", "Press button to export data");
+
+                filterButton.Text = LanguageData.Instance.GetTagFromName("refreshData", "Refresh Data");
+                filterButton.ToolTipText = LanguageData.Instance.GetTagFromName("refreshDataTooltip", "Press button to refresh data from the database");
+
+                chooseFieldsButton.Text = LanguageData.Instance.GetTagFromName("saveCorridor", "Save Options");
+                chooseFieldsButton.ToolTipText = LanguageData.Instance.GetTagFromName("saveCorridorTooltip", "Press button to save all options to an XML file of Arcview parking corridor(s)");
+
+                kmlButton.Text = LanguageData.Instance.GetTagFromName("print", "Print");
+                kmlButton.ToolTipText = LanguageData.Instance.GetTagFromName("printTooltip", "Press button to print Category 15 data");
+
+                //
+                // DataGridView control
+                //
+                dataGrid.TopLeftHeaderCell.Value = LanguageData.Instance.GetTagFromName("dataGridView", "Records");
+                dataGrid.TopLeftHeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
+                // Builds a bold copy of the grid's current font, so the header follows any font
+                // set on the grid.
+                dataGrid.TopLeftHeaderCell.Style.Font = new Font(dataGrid.Font, FontStyle.Bold);
+
+                //
+                // Drop-Down
+                //
+                exportDropDownButton.Text = LanguageData.Instance.GetTagFromName("optionsDropdown", "Options") + ": ";
+
+                exportSelectedMenuItem.ToolTipText = LanguageData.Instance.GetTagFromName("limitRecordsTooltip", "Limit data (User defined)");
+                exportAllMenuItem.ToolTipText = LanguageData.Instance.GetTagFromName("queryWizardTooltip", "Filter data with the Query Wizard");
+                exportReferenceMenuItem.ToolTipText = LanguageData.Instance.GetTagFromName("selectColumnsTooltip", "Select Columns (Attributes)");
+
+            }catch (Exception ex)
+            {
+                // Errors are logged and swallowed, so any labels not yet set keep their previous
+                // text.
+                ExceptionLog.Instance.Write("CatDataForm:UpdateLanguage\n", ex);
+            }
+
+        }
+
+        //
+        // Refresh
+        //
+        private void HandleDisplayChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                //
+                // Restart the data gathering
+                //
+                StartPopulate();
+            }
+            catch (Exception ex)
+            {
+                ExceptionLog.Instance.Write("CatDataForm:DataModified\n", ex);
+            }
+        }
+
+        /// <summary>
+        /// StartPopulate resets the data table and launches a data gathering thread.
+        /// While the thread is running, the please wait form is shown.
+        /// </summary>
+        private void StartPopulate()
+        {
+            try 
+            {
+                //
+                // Reset table
+                //
+                CatDataTable.CatDataTable.Instance.mRows = 0;
+                CatDataTable.CatDataTable.Instance.mColumns = 0;
+                // Rows.Clear throws while the grid is bound to a data source, so the binding has
+                // to be dropped first.
+                dataGrid.DataSource = null;
+                dataGrid.Rows.Clear();
+
+                //
+                // Run the thread which gathers the data from the database
+                //
+                bool resetResult = populateStarted.Reset();
+                bool resetResult2 = populateFinished.Reset();
+                populateWorker = new Thread(new ThreadStart(RunPopulateProcess));
+                populateWorker.Name = "Data Populate Thread";
+                // New threads are foreground by default, so the process stays alive until this
+                // worker returns.
+                populateWorker.Start();
+
+                //
+                // Show please wait form while data gathering is going on
+                //
+                waitForm.ShowDialog();
+
+            }catch(Exception ex)
+            {
+                ExceptionLog.Instance.Write("CatDataForm:RefreshData\n", ex);
+            }
+
+        }// StartPopulate method
+
+        private void RunPopulateProcess()
+        {
+            try 
+            {
+                PopulateProcess.PopulateProcess populateLogic = new PopulateProcess.PopulateProcess(populateStarted, populateFinished, this);
+                populateLogic.Run();
+            }catch(Exception ex)
+            {
+                // Exceptions are caught here because an unhandled exception on a worker thread
+                // ends the whole process.
+                ExceptionLog.Instance.Write("CatDataForm:PopulateThreadMethod\n", ex);
+            }
+        }
+
+        //
+        // FinishPopulate delegate method
+        //
+        private void FinishPopulate()
+        {
+            try 
+            {
+
+                // Rebinding generates the grid columns from the table, so unfreezing and header
+                // labelling must come after it.
+                dataGrid.DataSource = CatDataTable.CatDataTable.Instance.mDataTable;
+                foreach (DataGridViewColumn column in dataGrid.Columns)
+                {
+                    column.Frozen = false;
+                }//foreach
+
+                //
+                // Set the row and column header labels
+                //
+                SetRowColumnLabels();
+                
+                //
+                // Close the wait form
+                //
+                waitForm.Close();
+
+            }catch(Exception ex)
+            {
+                ExceptionLog.Instance.Write("CatDataForm:PopulateFinished\n", ex);
+            }
+        }
+
+        /// <summary>
+        /// StartReference resets the data table counters and launches a thread to gather the reference data.
+        /// </summary>
+        private void StartReference()
+        {
+            try
+            {
+                //
+                // Reset table
+                //
+                CatDataTable.CatDataTable.Instance.mRows = 0;
+                CatDataTable.CatDataTable.Instance.mColumns = 0;
+
+                //
+                // Run the thread which gathers the data from the database
+                //
+                bool resetResult = referenceStarted.Reset();
+                bool resetResult2 = referenceFinished.Reset();
+                // referenceStarted and referenceFinished are reset just before this worker starts,
+                // so it only sees signals from this run.
+                referenceWorker = new Thread(new ThreadStart(RunReferenceProcess));
+                referenceWorker.Name = "Data Reference Thread";
+                referenceWorker.Start();
+
+                //
+                // Show wait form while data gathering is going on
+                //
+                DialogResult reult = waitForm.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                ExceptionLog.Instance.Write("CatDataForm:ReferenceRefreshData\n", ex);
+            }
+
+        }// StartReference method
+
+        private void RunReferenceProcess()
+        {
+            try
+            {
+                ReferenceProcess.ReferenceProcess referenceLogic = new ReferenceProcess.ReferenceProcess(referenceStarted, referenceFinished, this);
+                referenceLogic.Run();
+            }
+            catch (Exception ex)
+            {
+                // Caught on the worker thread for the same reason as in RunPopulateProcess.
+                ExceptionLog.Instance.Write("CatDataForm:ReferenceThreadMethod\n", ex);
+            }
+        }
+
+        //
+        // FinishReference delegate method
+        //
+        private void FinishReference()
+        {
+            try
+            {
+                dataGrid.DataSource = CatDataTable.CatDataTable.Instance.mDataTable;
+                foreach (DataGridViewColumn column in dataGrid.Columns)
+                {
+                    column.Frozen = false;
+                }//foreach
+
+                //
+                // Set the row and column header labels
+                //
+                SetRowColumnLabels();
+
+                //
+                // Close the wait form
+                //
+                waitForm.Close();
+
+            }
+            catch (Exception ex)
+            {
+                ExceptionLog.Instance.Write("CatDataForm:ReferenceFinished\n", ex);
+            }
+        }
+
+    }// CatDataForm class
+
+}// namespace CatDataCollector

@@ -1,0 +1,24 @@
+namespace CatDataCollector.Properties 
+{
+    
+    
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "10.0.0.0")]
+    internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase 
+    {
+        
+        /// <summary>
+        /// Synchronized wraps the instance so that settings reads and writes from several threads
+        /// are serialized. Default always returns this one shared instance.
+        /// </summary>
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+        
+        public static Settings Default 
+        {
+            get 
+            {
+                return defaultInstance;
+            }
+        }
+    }
+}

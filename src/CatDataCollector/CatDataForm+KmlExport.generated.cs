@@ -4,10 +4,7 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Xml;
 using CatCommon.CatRegistry;
-using CatCommon.DatabaseInterface;
 using CatCommon.ExceptionLog;
-using CatCommon.IconHandling;
-using CatCommon.Placing;
 
 namespace CatDataCollector
 {
@@ -415,6 +412,57 @@ namespace CatDataCollector
           }
 
           return colour;
+      }
+
+      private delegate bool ColourSetting(ref string value);
+
+      /// <summary>
+      /// Same format and failure rule as the icon colours, read from the given channel settings,
+      /// with the label opacity setting (0 to 255) as alpha.
+      /// </summary>
+      private string CreateLabelColour(ColourSetting red, ColourSetting green, ColourSetting blue, string error)
+      {
+          string colour = "00000000";
+
+          try
+          {
+              string opacity = string.Empty;
+              string redText = string.Empty;
+              string greenText = string.Empty;
+              string blueText = string.Empty;
+
+              bool opacitySuccess = CatRegistry.Instance.GetKmlLabelColourOpacity(ref opacity);
+              int opacityNumber = Convert.ToInt32(opacity);
+              bool redSuccess = red(ref redText);
+              int redNumber = Convert.ToInt32(redText);
+              bool greenSuccess = green(ref greenText);
+              int greenNumber = Convert.ToInt32(greenText);
+              bool blueSuccess = blue(ref blueText);
+              int blueNumber = Convert.ToInt32(blueText);
+
+              colour = opacityNumber.ToString("x02") + blueNumber.ToString("x02") + greenNumber.ToString("x02") + redNumber.ToString("x02");
+          }
+          catch (Exception exc)
+          {
+              ExceptionLog.Instance.Write(error, exc);
+          }
+
+          return colour;
+      }
+
+      private string createLabelNormalColour()
+      {
+          return CreateLabelColour(CatRegistry.Instance.GetKmlLabelColourNormalRed, CatRegistry.Instance.GetKmlLabelColourNormalGreen, CatRegistry.Instance.GetKmlLabelColourNormalBlue, "KML error - an error creating a label normal colour");
+      }
+
+      private string createLabelHighlightColour()
+      {
+          return CreateLabelColour(CatRegistry.Instance.GetKmlLabelColourHighlightRed, CatRegistry.Instance.GetKmlLabelColourHighlightGreen, CatRegistry.Instance.GetKmlLabelColourHighlightBlue, "KML error - an error creating a label highlight colour");
+      }
+
+      private string createLabelLineColour()
+      {
+          return CreateLabelColour(CatRegistry.Instance.GetKmlLineColourRed, CatRegistry.Instance.GetKmlLineColourGreen, CatRegistry.Instance.GetKmlLineColourBlue, "KML error - an error creating a line colour");
       }
   }
 }

@@ -244,7 +244,7 @@ namespace CatDataCollector
                                         // instead of writing an empty string.
                                         if (string.IsNullOrEmpty(rtcDateString) == false)
                                         {
-                                            dr[dateColumn] = rtcDateString;
+                                            dr[dateColumn] = new DateTime(newRTCDate.Year, newRTCDate.Month, newRTCDate.Day);
                                         }
 
                                         dr[descriptionColumn] = newRTCTime.AsString();
@@ -267,12 +267,12 @@ namespace CatDataCollector
                                         else
                                             dr[labelColumn] = CatCommon.CommonData.Depth.ConvertToDepthFormat(unitLoggingData.LocatorData.Depth.ToString("D5"), DepthFormat);
 
-                                        dr[localizedText10] = (unitLoggingData.LocatorData.SignalStrength * 100.0f).ToString("D3");
-                                        dr[localizedText11] = (unitLoggingData.LocatorData.PowerSignal * 100.0f).ToString("D3");
-                                        dr[localizedText12] = (unitLoggingData.LocatorData.RadioSignal * 100.0f).ToString("D3");
-                                        dr[localizedText13] = (unitLoggingData.LocatorData.Genny33Signal * 100.0f).ToString("D3");
-                                        dr[localizedText14] = (unitLoggingData.LocatorData.GennyHFSignal * 100.0f).ToString("D3");
-                                        dr[localizedText15] = (unitLoggingData.LocatorData.SensitivityControl * 100.0f).ToString("D5");
+                                        dr[localizedText10] = (unitLoggingData.LocatorData.SignalStrength * 100.0f).ToString("000");
+                                        dr[localizedText11] = (unitLoggingData.LocatorData.PowerSignal * 100.0f).ToString("000");
+                                        dr[localizedText12] = (unitLoggingData.LocatorData.RadioSignal * 100.0f).ToString("000");
+                                        dr[localizedText13] = (unitLoggingData.LocatorData.Genny33Signal * 100.0f).ToString("000");
+                                        dr[localizedText14] = (unitLoggingData.LocatorData.GennyHFSignal * 100.0f).ToString("000");
+                                        dr[localizedText15] = (unitLoggingData.LocatorData.SensitivityControl * 100.0f).ToString("00000");
                                         dr[localizedText16] = unitLoggingData.LocatorData.OperatingMode;
                                         dr[localizedText17] = unitLoggingData.LocatorData.LineSondeDepth;
                                         dr[localizedText18] = unitLoggingData.LocatorData.UserStrikeAlert;

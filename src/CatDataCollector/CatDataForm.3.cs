@@ -313,6 +313,23 @@ namespace CatDataCollector
                 ExceptionLog.Instance.Write(EmbeddedResources.StringTable.ReadString(15247), exc);
             }
         }
+
+        /// <summary>
+        /// Redraw the tool strip so the captions show the new selection count at once
+        /// </summary>
+        private void UpdateSelectionDisplay()
+        {
+            this.mainToolStrip.Refresh();
+        }
+
+        /// <summary>
+        /// Unbind and empty the grid before its table is filled again
+        /// </summary>
+        private void ClearGrid()
+        {
+            this.dataGrid.DataSource = null;
+            this.dataGrid.Rows.Clear();
+        }
         #endregion
 
         /// <summary>

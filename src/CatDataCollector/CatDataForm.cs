@@ -482,6 +482,62 @@ namespace CatDataCollector
             }
         }
 
+        /// <summary>
+        /// The export button asks for a KML file, then writes the selected rows to it on a worker
+        /// thread while the please wait form is shown.
+        /// </summary>
+        private void OnExportClick(object sender, EventArgs e)
+        {
+            try
+            {
+                if (exportDialog.ShowDialog() != DialogResult.OK)
+                {
+                    return;
+                }
+                pendingStatus = exportDialog.FileName;
+
+                bool resetResult = exportStart.Reset();
+                bool resetResult2 = exportDone.Reset();
+                populateThread = new Thread(new ThreadStart(RunExportThread));
+                populateThread.Name = "Data Export Thread";
+                populateThread.Start();
+
+                waitForm.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                ExceptionLog.Instance.Write("CatDataForm:Export\n", ex);
+            }
+        }
+
+        private void RunExportThread()
+        {
+            try
+            {
+                Export.ExportThread exportLogic = new Export.ExportThread(exportStart, exportDone, this);
+                exportLogic.Run();
+            }
+            catch (Exception ex)
+            {
+                ExceptionLog.Instance.Write("CatDataForm:ExportThreadMethod\n", ex);
+            }
+        }
+
+        //
+        // FilterFinished delegate method
+        //
+        private void FilterFinished()
+        {
+            try
+            {
+                waitForm.Close();
+            }
+            catch (Exception ex)
+            {
+                ExceptionLog.Instance.Write("CatDataForm:ExportFinished\n", ex);
+            }
+        }
+
     }// CatDataForm class
 
 }// namespace CatDataCollector

@@ -204,5 +204,30 @@ namespace CatDataCollector
 				ExceptionLog.Instance.Write("ListMessage_CREATE_KML", ex);
 			}
 		}
+
+		/// <summary>
+		/// Runs on the export worker: writes the selected rows to the file chosen in the export
+		/// dialog.
+		/// </summary>
+		public void Output()
+		{
+			this.ExportKml(this, new CatDataEvent.CatDataEvent.OutputEventArgs(pendingStatus));
+		}
+
+		/// <summary>
+		/// The placemark's description: the header and value of each visible column, a line each.
+		/// </summary>
+		private void SetDescriptionData(DataGridViewRow row, ref string description)
+		{
+			StringBuilder text = new StringBuilder(description);
+			foreach (DataGridViewCell cell in row.Cells)
+			{
+				if (cell.OwningColumn.Visible)
+				{
+					text.Append(cell.OwningColumn.HeaderText).Append(": ").Append(cell.Value).Append("<br/>");
+				}
+			}
+			description = text.ToString();
+		}
 	}
 }

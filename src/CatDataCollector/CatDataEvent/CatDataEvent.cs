@@ -5,6 +5,14 @@ namespace CatDataCollector.CatDataEvent
     public class CatDataEvent
     {
         /// <summary>
+        /// Units of a GPS altitude
+        /// </summary>
+        public enum eAltitudeUnits
+        {
+            enMetres
+        }
+
+        /// <summary>
         /// Args for the display callback event (no args)
         /// </summary>
         public delegate void DisplayEventHandler(object source, EventArgs e);

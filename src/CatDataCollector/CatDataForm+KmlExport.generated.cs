@@ -431,16 +431,12 @@ namespace CatDataCollector
               string greenText = string.Empty;
               string blueText = string.Empty;
 
-              bool opacitySuccess = CatRegistry.Instance.GetKmlLabelColourOpacity(ref opacity);
-              int opacityNumber = Convert.ToInt32(opacity);
-              bool redSuccess = red(ref redText);
-              int redNumber = Convert.ToInt32(redText);
-              bool greenSuccess = green(ref greenText);
-              int greenNumber = Convert.ToInt32(greenText);
-              bool blueSuccess = blue(ref blueText);
-              int blueNumber = Convert.ToInt32(blueText);
+              CatRegistry.Instance.GetKmlLabelColourOpacity(ref opacity);
+              red(ref redText);
+              green(ref greenText);
+              blue(ref blueText);
 
-              colour = opacityNumber.ToString("x02") + blueNumber.ToString("x02") + greenNumber.ToString("x02") + redNumber.ToString("x02");
+              colour = Convert.ToInt32(opacity).ToString("x02") + Convert.ToInt32(blueText).ToString("x02") + Convert.ToInt32(greenText).ToString("x02") + Convert.ToInt32(redText).ToString("x02");
           }
           catch (Exception exc)
           {

@@ -75,6 +75,9 @@ namespace CatDataCollector.ExtCheckedListBox
               this.Items.Insert(0, this.SelectedItem);
               this.SetItemChecked(0, bChecked);
               this.Items.RemoveAt((nSelectedIndex + 1));
+              // Set again after the removal: where the check state is kept per item rather than
+              // per index, as under Mono, removing the original copy clears it.
+              this.SetItemChecked(0, bChecked);
               this.SelectedIndex = 0;
             }
             break;
@@ -87,6 +90,7 @@ namespace CatDataCollector.ExtCheckedListBox
               this.Items.Insert((nSelectedIndex - 1), this.SelectedItem);
               this.SetItemChecked((nSelectedIndex - 1), bChecked);
               this.Items.RemoveAt((nSelectedIndex + 1));
+              this.SetItemChecked((nSelectedIndex - 1), bChecked);
               this.SelectedIndex = nSelectedIndex - 1;
             }
             break;
@@ -100,6 +104,7 @@ namespace CatDataCollector.ExtCheckedListBox
               this.Items.Insert((nSelectedIndex + 2), this.SelectedItem);
               this.SetItemChecked((nSelectedIndex + 2), bChecked);
               this.Items.RemoveAt((nSelectedIndex));
+              this.SetItemChecked((nSelectedIndex + 1), bChecked);
               this.SelectedIndex = nSelectedIndex + 1;
             }
             break;
@@ -110,6 +115,7 @@ namespace CatDataCollector.ExtCheckedListBox
               // The copy is appended at nCount. Removing the original leaves it at nCount - 1.
               int nIndex = this.Items.Add(this.SelectedItem, bChecked);
               this.Items.RemoveAt((nSelectedIndex));
+              this.SetItemChecked((nCount - 1), bChecked);
               this.SelectedIndex = nCount - 1;
             }
             break;

@@ -176,7 +176,7 @@ namespace CatDataCollector.OptionsForm
 			GroupBoxLanguage.Size = new Size(205, 63);
 			GroupBoxLanguage.TabIndex = 33;
 			GroupBoxLanguage.TabStop = false;
-			GroupBoxLanguage.Text = "Date Format";
+			GroupBoxLanguage.Text = "Depth Unit";
 
 			// グループボックス(深さ単位)
 			GroupBoxDepthUnit.Controls.Add(ComboBoxDateFormat);
@@ -185,7 +185,7 @@ namespace CatDataCollector.OptionsForm
 			GroupBoxDepthUnit.Size = new Size(159, 63);
 			GroupBoxDepthUnit.TabIndex = 34;
 			GroupBoxDepthUnit.TabStop = false;
-			GroupBoxDepthUnit.Text = "Depth Unit";
+			GroupBoxDepthUnit.Text = "Date Format";
 
 			// グループボックス(タイムゾーンコンボボックス)
 			GroupBoxTimeAndDate.Controls.Add(LabelTimeZoneSummerTimeNotAvailable);
@@ -320,8 +320,8 @@ namespace CatDataCollector.OptionsForm
 			try {
 				Text = LanguageData.Instance.GetTagFromName("OptionsForm/Title", "Options");
 				GroupBoxTimeAndDate.Text = LanguageData.Instance.GetTagFromName("OptionsForm/GroupBox01", "Time and Date");
-				GroupBoxDepthUnit.Text = LanguageData.Instance.GetTagFromName("OptionsForm/GroupBox02", "Depth Unit");
-				GroupBoxLanguage.Text = LanguageData.Instance.GetTagFromName("OptionsForm/GroupBox03", "DateFormat");
+				GroupBoxLanguage.Text = LanguageData.Instance.GetTagFromName("OptionsForm/GroupBox02", "Depth Unit");
+				GroupBoxDepthUnit.Text = LanguageData.Instance.GetTagFromName("OptionsForm/GroupBox03", "DateFormat");
 				ButtonCancel.Text = LanguageData.Instance.GetTagFromName("OptionsForm/Button_Cancel", "Close");
 			} catch (Exception ex) {
 				ExceptionLog.Instance.Write("CatDataCollector.OptionsForm.OptionsForm_LanguageUpdate", ex);

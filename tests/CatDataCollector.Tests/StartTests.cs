@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using CatCommon.CatRegistry;
+using CatCommon.SelectionData;
+using CatDataCollector.OptionsForm;
+using Xunit;
+
+namespace CatDataCollector.Tests
+{
+    /// <summary>
+    /// Start and load, refresh, the options, and the rules of the grid's fill.
+    /// </summary>
+    public class StartTests : SampleData
+    {
+        [Fact]
+        public void StartLoadsTheRecordsOfTheSavedSelection()
+        {
+            CatDataForm form = Start();
+
+            // Unit 12-345 on both its dates, unit 34-567 on 2026/11/02 only.
+            Assert.Equal(9, Field<DataGridView>(form, "dataGrid").Rows.Count);
+            Assert.Equal(new DateTime(2026, 11, 2), Cell("12-345", "08:15:00", "1120"));
+            Assert.Equal("1.23 m", Cell("12-345", "08:15:00", "14706"));
+            Assert.Equal("052", Cell("12-345", "08:15:00", "12963"));
+            Assert.Equal("00075", Cell("12-345", "08:15:00", "12812"));
+            Assert.Equal("Site A", Cell("12-345", "08:15:00", "16568"));
+            Assert.Empty(Table.Select("[11218] = '14:05:00'"));
+            // Rows, then the separator placeholder, then columns.
+            Assert.Equal("9" + "147" + "49", Field<ToolStripStatusLabel>(form, "statusLabel").Text);
+        }
+
+        [Fact]
+        public void ReservedDepthCodesShowTheirLabels()
+        {
+            Start();
+
+            string[] depths = Table.Select("[16526] = '12-345' OR [11218] LIKE '09:00:*'").Select(row => (string)row["14706"]).ToArray();
+            Assert.Equal(new[] { "1.23 m", "0.85 m", "Too_Strong", "Low_Signal", "2.11 m", "No_Depth", "1.50 m", "Deeper_than", "GDP" }, depths);
+        }
+
+        [Fact]
+        public void RefreshReloadsTheSavedSelection()
+        {
+            CatDataForm form = Start();
+            SelectionData.Write(new List<Selection> { new Selection { Id = "34-567", Dates = { "2026/11/05" } } });
+
+            Field<ToolStripButton>(form, "filterButton").PerformClick();
+
+            Assert.Equal(2, Field<DataGridView>(form, "dataGrid").Rows.Count);
+            Assert.Equal("No_Depth", Cell("34-567", "14:05:30", "14706"));
+        }
+
+        [Fact]
+        public void AUnitOrDateOutsideTheSelectionIsLeftOut()
+        {
+            CatDataForm form = new CatDataForm();
+            // 2026/11/03 is a date of unit 12-345 only; 99-999 has no logging file.
+            SelectionData.Write(new List<Selection> {
+                new Selection { Id = "34-567", Dates = { "2026/11/03" } },
+                new Selection { Id = "99-999", Dates = { "2026/11/02" } } });
+
+            form.PopulateDataGrid();
+
+            Assert.Equal(0, Table.Rows.Count);
+            form.Dispose();
+        }
+
+        [Fact]
+        public void OptionsSaveTheChoiceAndReloadTheGridInThatForm()
+        {
+            CatDataForm form = Start();
+            OptionsForm.OptionsForm options = Field<OptionsForm.OptionsForm>(form, "options");
+            options.Show();
+
+            ComboBox dates = Field<ComboBox>(options, "ComboBoxDateFormat");
+            dates.SelectedItem = dates.Items.Cast<ComboBoxItem>().Single(item => item.Tag == "DMY");
+            Assert.Equal("DMY", CatRegistry.Instance.GetValue("DateFormat", null));
+            Assert.Equal("02/11/2026", Cell("12-345", "08:15:00", "16822"));
+
+            ComboBox depths = Field<ComboBox>(options, "ComboBoxDepthUnit");
+            depths.SelectedItem = depths.Items.Cast<ComboBoxItem>().Single(item => item.Tag == "Feet");
+            Assert.Equal("4.04 ft", Cell("12-345", "08:15:00", "14706"));
+
+            Field<ComboBox>(options, "ComboBoxTimeZone").SelectedItem = Zone("Asia/Tokyo");
+            Assert.Equal(Zone("Asia/Tokyo"), CatRegistry.Instance.GetValue("TimeZone", null));
+            Assert.Equal(new DateTime(2026, 11, 2), Cell("12-345", "17:15:00", "1120"));
+            options.Close();
+        }
+
+        [Theory]
+        [InlineData("YYMD", "2026/11/02")]
+        [InlineData("DMY", "02/11/2026")]
+        [InlineData("MDY", "11/02/2026")]
+        [InlineData("YYMD_Hyphen", "2026-11-02")]
+        public void DateFormatsShowTheGpsDateAndKeepTheDate(string format, string shown)
+        {
+            CatDataForm form = new CatDataForm();
+            CatRegistry.Instance.SetDateFormat(format);
+
+            form.PopulateDataGrid();
+
+            Assert.Equal(shown, Cell("12-345", "08:15:00", "16822"));
+            Assert.Equal(new DateTime(2026, 11, 2), Cell("12-345", "08:15:00", "1120"));
+            form.Dispose();
+        }
+
+        [Fact]
+        public void TimesShowInTheChosenZoneWhileDatesSelectAsLogged()
+        {
+            CatDataForm form = new CatDataForm();
+            CatRegistry.Instance.SetTimeZone(Zone("Asia/Tokyo"));
+            SelectionData.Write(new List<Selection> { new Selection { Id = "12-345", Dates = { "2026/11/03" } } });
+
+            form.PopulateDataGrid();
+
+            // Logged at 23:30 UTC on 2026/11/03: shown the next morning in Tokyo.
+            Assert.Equal(2, Table.Rows.Count);
+            Assert.Equal(new DateTime(2026, 11, 4), Cell("12-345", "08:30:00", "1120"));
+            form.Dispose();
+        }
+    }
+}

@@ -27,7 +27,7 @@ namespace CatCommon.ExceptionLog
                 {
                     File.AppendAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Exception.log"), szEntry);
                 }
-                catch (IOException)
+                catch (Exception)
                 {
                 }
             }

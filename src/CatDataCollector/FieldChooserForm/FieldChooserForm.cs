@@ -2,7 +2,6 @@ using CatCommon.ExceptionLog;
 using CatCommon.LanguageData;
 using CatDataCollector.DataCollectionData;
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 

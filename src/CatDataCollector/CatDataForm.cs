@@ -392,9 +392,9 @@ namespace CatDataCollector
                 SetRowColumnLabels();
                 
                 //
-                // Close the wait form
+                // Close the wait form, now or, if it has not shown yet, as soon as it shows
                 //
-                waitForm.Close();
+                waitForm.Close(true);
 
             }catch(Exception ex)
             {
@@ -473,7 +473,7 @@ namespace CatDataCollector
                 //
                 // Close the wait form
                 //
-                waitForm.Close();
+                waitForm.Close(true);
 
             }
             catch (Exception ex)
@@ -530,7 +530,7 @@ namespace CatDataCollector
         {
             try
             {
-                waitForm.Close();
+                waitForm.Close(true);
             }
             catch (Exception ex)
             {

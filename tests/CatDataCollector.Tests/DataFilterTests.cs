@@ -69,23 +69,37 @@ namespace CatDataCollector.Tests
             Assert.Equal(9, Table.Rows.Count);
         }
 
-        [Fact]
-        public void ChecksCascadeDownFromAClickAndUpFromAnyChange()
+        /// <summary>
+        /// A click as Mono's tree takes it: a mouse-down in the node's check box, left of its text.
+        /// </summary>
+        private static void Click(CustomTreeView tree, TreeNode node)
         {
-            CustomTreeView tree = new CustomTreeView();
-            TreeNode unit = tree.Nodes.Add("12-345");
-            TreeNode first = unit.Nodes.Add("2026/11/02");
-            TreeNode second = unit.Nodes.Add("2026/11/03");
+            Call(tree, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, node.Bounds.Left - tree.Indent + 10, node.Bounds.Top + node.Bounds.Height / 2, 0));
+        }
 
-            unit.Checked = true;
-            Call(tree, "OnAfterCheck", new TreeViewEventArgs(unit, TreeViewAction.ByMouse));
-            Assert.True(first.Checked && second.Checked);
+        [Fact]
+        public void AClickCascadesDownOnceAndAnyChangeCascadesUp()
+        {
+            CatDataForm form = Start();
+            DataFilterForm.DataFilterForm filter = Field<DataFilterForm.DataFilterForm>(form, "dataFilter");
+            filter.Show();
+            CustomTreeView tree = Field<CustomTreeView>(filter, "TreeUnits");
+            TreeNode[] all = { tree.Nodes[0], Node(tree, "12-345"), Node(tree, "12-345", "2026/11/02"), Node(tree, "12-345", "2026/11/03"),
+                Node(tree, "34-567"), Node(tree, "34-567", "2026/11/02"), Node(tree, "34-567", "2026/11/05") };
 
-            first.Checked = false;
-            Assert.False(unit.Checked);
-            Assert.True(second.Checked);
-            first.Checked = true;
-            Assert.True(unit.Checked);
+            // Unit 34-567 has one of its two dates checked.
+            Click(tree, tree.Nodes[0]);
+            Assert.All(all, node => Assert.True(node.Checked));
+
+            Click(tree, Node(tree, "34-567"));
+            Assert.Equal(new[] { false, true, true, true, false, false, false }, all.Select(node => node.Checked));
+
+            Click(tree, Node(tree, "34-567"));
+            Assert.All(all, node => Assert.True(node.Checked));
+
+            // A change in code cascades up only.
+            Node(tree, "12-345", "2026/11/02").Checked = false;
+            Assert.Equal(new[] { false, false, false, true, true, true, true }, all.Select(node => node.Checked));
         }
 
         [Fact]

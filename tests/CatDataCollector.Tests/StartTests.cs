@@ -89,6 +89,60 @@ namespace CatDataCollector.Tests
             options.Close();
         }
 
+        [Fact]
+        public void EachReloadFromTheOpenOptionsFormClosesTheWaitForm()
+        {
+            // The fault shows only under a window manager (see .ci/run): Mono ignores a Close
+            // while another modal form, here the options form, is still the active one.
+            CatDataForm form = Start();
+            OptionsForm.OptionsForm options = Field<OptionsForm.OptionsForm>(form, "options");
+            PleaseWaitForm.PleaseWaitForm wait = Field<PleaseWaitForm.PleaseWaitForm>(form, "waitForm");
+            ComboBox depths = Field<ComboBox>(options, "ComboBoxDepthUnit");
+            int stuck = 0;
+            DateTime openSince = DateTime.MaxValue;
+            // A wait form still open a second after the worker ended is counted and ended, so the
+            // test fails rather than hangs.
+            using (new System.Threading.Timer(_ =>
+            {
+                bool open = wait.Visible && !Field<System.Threading.Thread>(form, "populateWorker").IsAlive;
+                openSince = open ? (openSince == DateTime.MaxValue ? DateTime.Now : openSince) : DateTime.MaxValue;
+                if (DateTime.Now - openSince > TimeSpan.FromSeconds(1))
+                {
+                    stuck++;
+                    openSince = DateTime.MaxValue;
+                    wait.BeginInvoke(new MethodInvoker(() => wait.DialogResult = DialogResult.Cancel));
+                }
+            }, null, 100, 100))
+            {
+                options.Shown += (sender, e) =>
+                {
+                    for (int i = 0; i < 40; i++)
+                    {
+                        depths.SelectedItem = depths.Items.Cast<ComboBoxItem>().Single(item => item.Tag == (i % 2 == 0 ? "Feet" : "Meter"));
+                    }
+                    options.Close();
+                };
+                Call(form, "OnOpenFilterClick", form, EventArgs.Empty);
+            }
+
+            Assert.Equal(0, stuck);
+            Assert.Equal("1.23 m", Cell("12-345", "08:15:00", "14706"));
+        }
+
+        [Fact]
+        public void WorkThatEndsBeforeTheWaitFormShowsClosesItAsItShows()
+        {
+            CatDataForm form = Start();
+            PleaseWaitForm.PleaseWaitForm wait = Field<PleaseWaitForm.PleaseWaitForm>(form, "waitForm");
+
+            form.mPopulateThreadFinished();
+            // A wait form left open is cancelled after two seconds, so the test fails rather than hangs.
+            using (new System.Threading.Timer(_ => wait.BeginInvoke(new MethodInvoker(() => wait.DialogResult = DialogResult.Cancel)), null, 2000, System.Threading.Timeout.Infinite))
+            {
+                Assert.Equal(DialogResult.OK, wait.ShowDialog());
+            }
+        }
+
         [Theory]
         [InlineData("YYMD", "2026/11/02")]
         [InlineData("DMY", "02/11/2026")]

@@ -17,6 +17,10 @@ namespace CatDataCollector.DataFilterForm
     /// </summary>
     public class CustomTreeView : TreeView
     {
+        // Set while a click cascades down. Mono reports every Checked set of the clicked node
+        // during its AfterCheck as ByMouse too, so the parents' recomputation must not cascade.
+        private bool cascading;
+
         public CustomTreeView()
         {
             this.AfterCheck += new TreeViewEventHandler(CustomTreeView_AfterCheck);
@@ -78,11 +82,13 @@ namespace CatDataCollector.DataFilterForm
                 // Action is Unknown for changes made in code, including the ones below, so only
                 // user clicks cascade down. This also stops an unchecked parent from clearing its
                 // other children.
-                if (e.Action != TreeViewAction.Unknown)
+                if (e.Action != TreeViewAction.Unknown && !cascading)
                 {
                     if (e.Node.Nodes.Count > 0)
                     {
+                        cascading = true;
                         this.CheckAllChildNodes(e.Node, e.Node.Checked);
+                        cascading = false;
                     }
                 }
                 this.CheckParentNode(e.Node);

@@ -34,6 +34,11 @@ namespace CatDataCollector.PleaseWaitForm
                 m_lTimerValue.Text = "0.00.00.0";
                 Localize(this, new EventArgs());
                 m_xTimer.Enabled = true;
+                // The work ended before the form was shown, so it closes at once.
+                if (m_bClose)
+                {
+                    Close(m_bClose);
+                }
             }
             catch (Exception xe)
             {
@@ -109,7 +114,9 @@ namespace CatDataCollector.PleaseWaitForm
 
         /// <summary>
         /// This can be called from any thread, and Invoke blocks until the UI thread has closed the
-        /// form. The timer stops first so that no tick fires during closing.
+        /// form. The timer stops first so that no tick fires during closing. The dialog result ends
+        /// the modal loop even while another modal form is active, where Mono ignores Close; if
+        /// the form has not shown yet, m_bClose closes it when it loads.
         /// </summary>
         public void Close(bool bClose)
         {
@@ -120,14 +127,14 @@ namespace CatDataCollector.PleaseWaitForm
                     if (false == IsHandleCreated)
                         return;
 
-                    MethodInvoker invoke = delegate { m_bClose = bClose; m_xTimer.Enabled = false; Close(); };
+                    MethodInvoker invoke = delegate { m_bClose = bClose; m_xTimer.Enabled = false; DialogResult = DialogResult.OK; };
                     Object xreturn = Invoke(invoke);
                 }
                 else
                 {
                     m_bClose = bClose;
                     m_xTimer.Enabled = false;
-                    Close();
+                    DialogResult = DialogResult.OK;
                 }
             }
             catch (Exception xe)
@@ -138,6 +145,7 @@ namespace CatDataCollector.PleaseWaitForm
 
         private void PleaseWaitForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            m_bClose = false;
         }
 
         private void m_xTimer_Tick(object sender, EventArgs e)

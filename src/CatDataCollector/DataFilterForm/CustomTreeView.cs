@@ -17,8 +17,7 @@ namespace CatDataCollector.DataFilterForm
     /// </summary>
     public class CustomTreeView : TreeView
     {
-        // Set while a click cascades down. Mono reports every Checked set of the clicked node
-        // during its AfterCheck as ByMouse too, so the parents' recomputation must not cascade.
+        // Set while a click cascades down, so that the parents' recomputation does not cascade.
         private bool cascading;
 
         public CustomTreeView()
@@ -79,9 +78,10 @@ namespace CatDataCollector.DataFilterForm
         {
             try
             {
-                // Action is Unknown for changes made in code, including the ones below, so only
-                // user clicks cascade down. This also stops an unchecked parent from clearing its
-                // other children.
+                // Only a user's click cascades down, and only once. Changes made in code report
+                // Unknown, but Mono reports the clicked node's own sets during the cascade as
+                // ByMouse too, which the cascading flag stops. This also stops an unchecked parent
+                // from clearing its other children.
                 if (e.Action != TreeViewAction.Unknown && !cascading)
                 {
                     if (e.Node.Nodes.Count > 0)

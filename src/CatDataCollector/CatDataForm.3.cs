@@ -113,8 +113,11 @@ namespace CatDataCollector
                                     bRet = CatLoggingData.Read(sLogFile, ref cCatLoggingData);
                                     // Update the log reference data
                                     cCatLoggingData.UpdateLogReference(dateTimeLogs, this.populateText, this.filterText, this.freeTextValue);
-                                    // Write the data to the correct file
-                                    cCatLoggingData.Write(sLogFile);
+                                    // Write the data to the correct file, if it could be read
+                                    if (bRet)
+                                    {
+                                        cCatLoggingData.Write(sLogFile);
+                                    }
                                     //
                                     dateTimeLogs.Clear();
                                     // The current row opens the new run, so it is added here
@@ -140,8 +143,11 @@ namespace CatDataCollector
                     bRet = CatLoggingData.Read(sLogFile, ref cCatLoggingData);
                     // Update the log reference data
                     cCatLoggingData.UpdateLogReference(dateTimeLogs, this.populateText, this.filterText, this.freeTextValue);
-                    // Write the data to the correct file
-                    cCatLoggingData.Write(sLogFile);
+                    // Write the data to the correct file, if it could be read
+                    if (bRet)
+                    {
+                        cCatLoggingData.Write(sLogFile);
+                    }
                     //
                     dateTimeLogs.Clear();
                 }
@@ -327,8 +333,24 @@ namespace CatDataCollector
         /// </summary>
         private void ClearGrid()
         {
+            this.ScrollToFirstColumn();
             this.dataGrid.DataSource = null;
             this.dataGrid.Rows.Clear();
+        }
+
+        /// <summary>
+        /// Scrolls the grid back to its first column. Under Mono the grid keeps its scroll when
+        /// dropping the binding removes every column, and its next paint then throws.
+        /// </summary>
+        private void ScrollToFirstColumn()
+        {
+            foreach (DataGridViewColumn column in this.dataGrid.Columns)
+            {
+                if (column.DisplayIndex == 0 && column.Visible && this.dataGrid.Rows.Count > 0)
+                {
+                    this.dataGrid.CurrentCell = this.dataGrid.Rows[0].Cells[column.Index];
+                }
+            }
         }
         #endregion
 

@@ -328,6 +328,7 @@ namespace CatDataCollector
                 //
                 CatDataTable.CatDataTable.Instance.mRows = 0;
                 CatDataTable.CatDataTable.Instance.mColumns = 0;
+                ScrollToFirstColumn();
                 // Rows.Clear throws while the grid is bound to a data source, so the binding has
                 // to be dropped first.
                 dataGrid.DataSource = null;

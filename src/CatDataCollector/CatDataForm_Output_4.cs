@@ -15,9 +15,10 @@ namespace CatDataCollector
 	{
 		private void ExportKml(Object sender, CatDataEvent.CatDataEvent.OutputEventArgs e)
 		{
+			XmlTextWriter xmlWriter = null;
 			try
 			{
-				XmlTextWriter xmlWriter = new XmlTextWriter(e.mszFile, System.Text.Encoding.UTF8);
+				xmlWriter = new XmlTextWriter(e.mszFile, System.Text.Encoding.UTF8);
 				string precisionText = string.Empty;
 				CatRegistry.Instance.GetKmlFilterPrecision(ref precisionText);
 				// A non-numeric or missing registry value throws here, and the catch below logs
@@ -145,9 +146,10 @@ namespace CatDataCollector
 						xmlWriter.WriteEndElement();
 						// Cells are parsed with the current culture and written with the invariant
 						// one, so a comma-decimal value such as "35,68" is written as "35.68"
-						// whatever the user's locale.
-						string longitude = Convert.ToDouble(row.Cells[localizedText45].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
-						string latitude = Convert.ToDouble(row.Cells[latitudeColumn].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
+						// whatever the user's locale. PopulateDataGrid fills localizedText45 with the
+						// latitude and latitudeColumn with the longitude.
+						string longitude = Convert.ToDouble(row.Cells[latitudeColumn].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
+						string latitude = Convert.ToDouble(row.Cells[localizedText45].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
 						string altitude = Convert.ToDouble(row.Cells[altitudeColumn].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
 						string heading = Convert.ToDouble(row.Cells[headingColumn].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
 						xmlWriter.WriteStartElement("Point");
@@ -160,7 +162,7 @@ namespace CatDataCollector
 						xmlWriter.WriteElementString("altitudeMode", "relativeToGround");
 						xmlWriter.WriteEndElement();
 						xmlWriter.WriteStartElement("LineString");
-						string coordinates = latitude + "," + longitude + "," + altitude;
+						string coordinates = longitude + "," + latitude + "," + altitude;
 						// Every exported point is also collected, one per line, for the optional
 						// route placemark.
 						routeCoordinates = routeCoordinates + coordinates + Environment.NewLine;
@@ -202,6 +204,14 @@ namespace CatDataCollector
 			{
 				// Any failure is logged under this message tag and is not rethrown to the caller.
 				ExceptionLog.Instance.Write("ListMessage_CREATE_KML", ex);
+			}
+			finally
+			{
+				// A failure part way through still releases the file.
+				if (xmlWriter != null)
+				{
+					xmlWriter.Close();
+				}
 			}
 		}
 

@@ -45,13 +45,14 @@ namespace EmbeddedResources
 
             // Find the embedded assembly
             if (args.Name.StartsWith(sResourceName)) {
-                Stream resourceStream = oSelfAssembly.GetManifestResourceStream(sResourceName);
+                using (Stream resourceStream = oSelfAssembly.GetManifestResourceStream(sResourceName)) {
 
-                // Decode the assembly from the embedded resource.
-                byte[] rawAssembly = ResourceDecoder.DecodeWithFallback(97L, resourceStream);
+                    // Decode the assembly from the embedded resource.
+                    byte[] rawAssembly = ResourceDecoder.DecodeWithFallback(97L, resourceStream);
 
-                // Load assembly from decoded binary array
-                return Assembly.Load(rawAssembly);
+                    // Load assembly from decoded binary array
+                    return Assembly.Load(rawAssembly);
+                }
             }
 
             // Returning null lets other handlers or normal probing handle the request.

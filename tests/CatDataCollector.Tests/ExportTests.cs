@@ -50,6 +50,8 @@ namespace CatDataCollector.Tests
             string[] points = Points(kml);
             Assert.Equal(6, points.Length);
             Assert.Equal("-0.141234,51.501234,35", points[0]);
+            Assert.Equal("-0.141234", kml.SelectSingleNode("//k:Point/k:longitude", names).InnerText);
+            Assert.Equal("51.501234", kml.SelectSingleNode("//k:Point/k:latitude", names).InnerText);
             Assert.Equal(4, kml.SelectNodes("//k:Style[k:IconStyle]", names).Count);
             Assert.Equal(2, kml.SelectNodes("//k:StyleMap", names).Count);
             Assert.Equal(string.Join("", points.Select(point => point + System.Environment.NewLine)),

@@ -50,5 +50,22 @@ namespace CatDataCollector.Tests
             }
             Assert.Equal(3, Table.Select("[16568] = 'REF-7' AND [16595] = 'PN-7' AND [16620] = 'dug'").Length);
         }
+
+        [Fact]
+        public void ALoggingFileThatCannotBeReadIsNotWritten()
+        {
+            CatDataForm form = Start();
+            Field<DataGridView>(form, "dataGrid").SelectAll();
+            // Both units' files are gone: the first is written at the change of unit, the last after the rows.
+            File.Delete(Path.Combine(Folder, "LOG12345.xml"));
+            File.Delete(Path.Combine(Folder, "LOG34567.xml"));
+
+            ReferenceControl.ReferenceControl reference = Field<ReferenceControl.ReferenceControl>(form, "referenceControl");
+            reference.Set("REF-7", "PN-7", "dug");
+            Call(reference, "ButtonRefOnClick", reference, EventArgs.Empty);
+
+            Assert.False(File.Exists(Path.Combine(Folder, "LOG12345.xml")));
+            Assert.False(File.Exists(Path.Combine(Folder, "LOG34567.xml")));
+        }
     }
 }

@@ -53,6 +53,35 @@ namespace CatDataCollector.Tests
         }
 
         [Fact]
+        public void RefreshOrReferenceWhileScrolledToTheLastColumnPaintsTheGrid()
+        {
+            CatDataForm form = Start();
+            DataGridView grid = Field<DataGridView>(form, "dataGrid");
+            ReferenceControl.ReferenceControl reference = Field<ReferenceControl.ReferenceControl>(form, "referenceControl");
+            List<Exception> thrown = new List<Exception>();
+            System.Threading.ThreadExceptionEventHandler record = (sender, e) => thrown.Add(e.Exception);
+            Application.ThreadException += record;
+            try
+            {
+                // Mono throws these paints' errors to the thread, where they end the program.
+                Call(grid, "OnKeyDown", new KeyEventArgs(Keys.End));
+                Field<ToolStripButton>(form, "filterButton").PerformClick();
+                Application.DoEvents();
+                Call(grid, "OnKeyDown", new KeyEventArgs(Keys.End));
+                reference.Set("REF-7", "PN-7", "dug");
+                Call(reference, "ButtonRefOnClick", reference, EventArgs.Empty);
+                Application.DoEvents();
+            }
+            finally
+            {
+                Application.ThreadException -= record;
+            }
+
+            Assert.Empty(thrown);
+            Assert.Equal(9, grid.Rows.Count);
+        }
+
+        [Fact]
         public void AUnitOrDateOutsideTheSelectionIsLeftOut()
         {
             CatDataForm form = new CatDataForm();
@@ -82,10 +111,31 @@ namespace CatDataCollector.Tests
             ComboBox depths = Field<ComboBox>(options, "ComboBoxDepthUnit");
             depths.SelectedItem = depths.Items.Cast<ComboBoxItem>().Single(item => item.Tag == "Feet");
             Assert.Equal("4.04 ft", Cell("12-345", "08:15:00", "14706"));
+            Assert.Equal("Depth Unit", depths.Parent.Text);
+            Assert.Equal("DateFormat", dates.Parent.Text);
 
             Field<ComboBox>(options, "ComboBoxTimeZone").SelectedItem = Zone("Asia/Tokyo");
             Assert.Equal(Zone("Asia/Tokyo"), CatRegistry.Instance.GetValue("TimeZone", null));
             Assert.Equal(new DateTime(2026, 11, 2), Cell("12-345", "17:15:00", "1120"));
+            options.Close();
+        }
+
+        [Fact]
+        public void DateAndDepthChangesReloadTheGridWhenTheStoredZoneIsNotListed()
+        {
+            CatRegistry.Instance.SetTimeZone("Nowhere");
+            CatDataForm form = Start();
+            OptionsForm.OptionsForm options = Field<OptionsForm.OptionsForm>(form, "options");
+            options.Show();
+            Assert.Null(Field<ComboBox>(options, "ComboBoxTimeZone").SelectedItem);
+
+            ComboBox dates = Field<ComboBox>(options, "ComboBoxDateFormat");
+            dates.SelectedItem = dates.Items.Cast<ComboBoxItem>().Single(item => item.Tag == "DMY");
+            Assert.Equal("02/11/2026", Cell("12-345", "08:15:00", "16822"));
+
+            ComboBox depths = Field<ComboBox>(options, "ComboBoxDepthUnit");
+            depths.SelectedItem = depths.Items.Cast<ComboBoxItem>().Single(item => item.Tag == "Feet");
+            Assert.Equal("4.04 ft", Cell("12-345", "08:15:00", "14706"));
             options.Close();
         }
 

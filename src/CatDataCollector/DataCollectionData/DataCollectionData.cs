@@ -229,10 +229,12 @@ namespace CatDataCollector.DataCollectionData
         // Cleared so that calling ReadXML again reloads the elements instead of duplicating them.
         mDataCollection.Clear();
 
-        FileStream fs = new FileStream(szCatFile, FileMode.Open, FileAccess.Read);
+        XPathDocument doc;
         // XPathDocument loads the whole document, so the stream can be closed before navigating.
-        XPathDocument doc = new XPathDocument(fs);
-        fs.Close();
+        using (FileStream fs = new FileStream(szCatFile, FileMode.Open, FileAccess.Read))
+        {
+          doc = new XPathDocument(fs);
+        }
         XPathNavigator nav = doc.CreateNavigator();
 
         XPathExpression path = nav.Compile("/Root/gDataCollection/DataElement/@text");
@@ -327,11 +329,12 @@ namespace CatDataCollector.DataCollectionData
         }
 
         // The file is rewritten in ASCII with indentation.
-        XmlTextWriter writer = new XmlTextWriter(szCatFile, Encoding.ASCII);
-        writer.Formatting = Formatting.Indented;
+        using (XmlTextWriter writer = new XmlTextWriter(szCatFile, Encoding.ASCII))
+        {
+          writer.Formatting = Formatting.Indented;
 
-        xmlDoc.Save(writer);
-        writer.Close();
+          xmlDoc.Save(writer);
+        }
       }
       catch (Exception ex)
       {

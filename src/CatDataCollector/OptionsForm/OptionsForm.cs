@@ -348,7 +348,7 @@ namespace CatDataCollector.OptionsForm
 					// DisplayEvent is only assigned through SetDisplayEvent, which also sets
 					// bChange. Until then a change is saved but the display is not told.
 					if (bChange == true) {
-						string timeZone = ComboBoxTimeZone.SelectedItem.ToString();
+						string timeZone = Convert.ToString(ComboBoxTimeZone.SelectedItem);
 						DisplayEvent.Invoke(this, new EventArgs());
 					}
 				}
@@ -374,7 +374,7 @@ namespace CatDataCollector.OptionsForm
 				if (target != source) {
 					bool retUnit = CatRegistry.Instance.SetDepthFormat(registTag.Tag);
 					if (bChange == true) {
-						string timeZone = ComboBoxTimeZone.SelectedItem.ToString();
+						string timeZone = Convert.ToString(ComboBoxTimeZone.SelectedItem);
 						DisplayEvent.Invoke(this, new EventArgs());
 					}
 				}

@@ -57,7 +57,7 @@ namespace CatDataCollector
                             {
                                 // The first selected visible row sets the flight whose file is
                                 // updated first.
-                                szFlightNumber = drXMLRow.Cells[this.localizedText01].Value.ToString();
+                                szFlightNumber = drXMLRow.Cells[this.serialNumberColumn].Value.ToString();
                             }
                             // Strip off any UTC component of the string 
                             string szTmpDate = drXMLRow.Cells[this.dateColumn].Value.ToString();
@@ -73,7 +73,7 @@ namespace CatDataCollector
                             Date tzDate = new Date();
                             tzDate.ConvertStringToDate(szTmpDate, eDateFormat);
 
-                            string[] szTime = drXMLRow.Cells[this.descriptionColumn].Value.ToString().Split(':');
+                            string[] szTime = drXMLRow.Cells[this.timeColumn].Value.ToString().Split(':');
                             // The time cell must hold three colon-separated parts, each 0 to 255
                             // for Convert.ToByte. Anything else throws, and the catch ends the
                             // whole pass: flights already written stay written, later ones are not
@@ -90,15 +90,15 @@ namespace CatDataCollector
                             // Rows are grouped by runs of the same flight number in grid order. A
                             // flight that shows up again after a different one gets its own read,
                             // update and write.
-                            if (szFlightNumber == drXMLRow.Cells[this.localizedText01].Value.ToString())
+                            if (szFlightNumber == drXMLRow.Cells[this.serialNumberColumn].Value.ToString())
                             {
                                 // Add all logs together in dateTimeLogs
                                 dateTimeLogs.Add(Tuple.Create(utcDate, utcTime.AsString()));
                                 // The grid cells get the same reference, plant number and free
                                 // text that go to the log file, so the display matches what is
                                 // saved.
-                                drXMLRow.Cells[this.localizedText03].Value = this.populateText;
-                                drXMLRow.Cells[this.localizedText04].Value = this.filterText;
+                                drXMLRow.Cells[this.descriptionColumn].Value = this.populateText;
+                                drXMLRow.Cells[this.plantNumberColumn].Value = this.filterText;
                                 drXMLRow.Cells[this.freeTextColumn].Value = this.freeTextValue;
                             }
                             else
@@ -122,11 +122,11 @@ namespace CatDataCollector
                                     dateTimeLogs.Clear();
                                     // The current row opens the new run, so it is added here
                                     // rather than lost.
-                                    szFlightNumber = drXMLRow.Cells[this.localizedText01].Value.ToString();
+                                    szFlightNumber = drXMLRow.Cells[this.serialNumberColumn].Value.ToString();
                                     // And add the latest one to the new list
                                     dateTimeLogs.Add(Tuple.Create(utcDate, utcTime.AsString()));
-                                    drXMLRow.Cells[this.localizedText03].Value = this.populateText;
-                                    drXMLRow.Cells[this.localizedText04].Value = this.filterText;
+                                    drXMLRow.Cells[this.descriptionColumn].Value = this.populateText;
+                                    drXMLRow.Cells[this.plantNumberColumn].Value = this.filterText;
                                     drXMLRow.Cells[this.freeTextColumn].Value = this.freeTextValue;
                                 }
                             }
@@ -284,8 +284,8 @@ namespace CatDataCollector
             {
                 // Only the first selected row fills the reference control. With no selection, or a
                 // null cell, this throws and is only logged.
-                this.referenceControl.Set(this.dataGrid.SelectedRows[0].Cells[this.localizedText03].Value.ToString(),
-                                          this.dataGrid.SelectedRows[0].Cells[this.localizedText04].Value.ToString(),
+                this.referenceControl.Set(this.dataGrid.SelectedRows[0].Cells[this.descriptionColumn].Value.ToString(),
+                                          this.dataGrid.SelectedRows[0].Cells[this.plantNumberColumn].Value.ToString(),
                                           this.dataGrid.SelectedRows[0].Cells[this.freeTextColumn].Value.ToString());
             }
             catch (Exception exc)
@@ -373,9 +373,9 @@ namespace CatDataCollector
                     {
                         string szFieldName = dcColumn.ColumnName;
                         //
-                        if (szFieldName.StartsWith(EmbeddedResources.StringTable.ReadString(14706)))
+                        if (szFieldName.StartsWith(depthColumn))
                         {
-                            szFieldName = EmbeddedResources.StringTable.ReadString(14706);
+                            szFieldName = depthColumn;
                         }
                         // if not found in the visible fields, mark to delete from the data table
                         if (!lOrderedFields.Contains(szFieldName))

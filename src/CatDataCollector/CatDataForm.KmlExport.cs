@@ -42,7 +42,7 @@ namespace CatDataCollector
 				xmlWriter.Indentation = 4;
 				xmlWriter.WriteStartDocument();
 				xmlWriter.WriteStartElement("kml");
-				xmlWriter.WriteAttributeString("xmlns", "http://www.opengis.net/kml/2.2");
+				xmlWriter.WriteAttributeString("xmlns", KmlNamespace);
 				xmlWriter.WriteAttributeString("xmlns:begin", "http://www.w3.org/2001/XMLSchema-instance");
 				xmlWriter.WriteStartElement("Document");
 				xmlWriter.WriteElementString("name", e.mszFile);
@@ -62,9 +62,9 @@ namespace CatDataCollector
 				{
 					// Only selected, visible rows of the listed types are exported. The type names
 					// are matched case-sensitively.
-					if (row.Selected && row.Visible && (string.Compare(row.Cells[localizedText42].Value.ToString(), "GPS", false) == 0 || string.Compare(row.Cells[localizedText42].Value.ToString(), "L", false) == 0 || string.Compare(row.Cells[localizedText42].Value.ToString(), "WCDMA", false) == 0 || string.Compare(row.Cells[localizedText42].Value.ToString(), "CDMA ECIO", false) == 0 || string.Compare(row.Cells[localizedText42].Value.ToString(), "CDMA SINR", false) == 0 || string.Compare(row.Cells[localizedText42].Value.ToString(), "CDMAPilotMeas", false) == 0 || string.Compare(row.Cells[localizedText42].Value.ToString(), "CDMA FER", false) == 0 || string.Compare(row.Cells[localizedText42].Value.ToString(), "Echo Factory", false) == 0))
+					if (row.Selected && row.Visible && (string.Compare(row.Cells[gpsFixColumn].Value.ToString(), "GPS", false) == 0 || string.Compare(row.Cells[gpsFixColumn].Value.ToString(), "L", false) == 0 || string.Compare(row.Cells[gpsFixColumn].Value.ToString(), "WCDMA", false) == 0 || string.Compare(row.Cells[gpsFixColumn].Value.ToString(), "CDMA ECIO", false) == 0 || string.Compare(row.Cells[gpsFixColumn].Value.ToString(), "CDMA SINR", false) == 0 || string.Compare(row.Cells[gpsFixColumn].Value.ToString(), "CDMAPilotMeas", false) == 0 || string.Compare(row.Cells[gpsFixColumn].Value.ToString(), "CDMA FER", false) == 0 || string.Compare(row.Cells[gpsFixColumn].Value.ToString(), "Echo Factory", false) == 0))
 					{
-						int satellites = Convert.ToInt32(row.Cells[localizedText43].Value);
+						int satellites = Convert.ToInt32(row.Cells[numberSatellitesColumn].Value);
 						float accuracy = Convert.ToSingle(row.Cells[accuracyColumn].Value);
 						bool highlight = false;
 						// The mode names are matched ignoring case. Any other mode exports every
@@ -87,7 +87,7 @@ namespace CatDataCollector
 						}
 						else if (string.Compare(specialField, "Low", true) == 0)
 						{
-							string label = row.Cells[labelColumn].Value.ToString();
+							string label = row.Cells[depthColumn].Value.ToString();
 							// Only rows whose label matches one of the localized interval tags are
 							// thinned; any other label is exported unfiltered and drawn in the
 							// highlight style.
@@ -109,7 +109,7 @@ namespace CatDataCollector
 						}
 						else if (string.Compare(specialField, "GPS", true) == 0)
 						{
-							string source = row.Cells[localizedText19].Value.ToString();
+							string source = row.Cells[swingWarningColumn].Value.ToString();
 							// TrackLog rows bypass thinning, do not advance the sample counter and
 							// are always highlighted.
 							if (string.Compare(source, "TrackLog", true) == 0)
@@ -129,7 +129,7 @@ namespace CatDataCollector
 						// counting only exported rows.
 						if (string.Compare(labelFormat, "<None>") == 0)
 						{
-							xmlWriter.WriteElementString("name", row.Cells[dateColumn].Value + "," + row.Cells[descriptionColumn].Value);
+							xmlWriter.WriteElementString("name", row.Cells[dateColumn].Value + "," + row.Cells[timeColumn].Value);
 						}
 						else
 						{
@@ -137,8 +137,8 @@ namespace CatDataCollector
 							labelNumber++;
 						}
 						xmlWriter.WriteElementString("Lon", row.Cells[dateColumn].Value.ToString());
-						xmlWriter.WriteElementString("Lat", row.Cells[descriptionColumn].Value.ToString());
-						xmlWriter.WriteElementString("alt", row.Cells[localizedText43].Value.ToString());
+						xmlWriter.WriteElementString("Lat", row.Cells[timeColumn].Value.ToString());
+						xmlWriter.WriteElementString("alt", row.Cells[numberSatellitesColumn].Value.ToString());
 						string description = string.Empty;
 						this.SetDescriptionData(row, ref description);
 						xmlWriter.WriteStartElement("description");
@@ -146,10 +146,9 @@ namespace CatDataCollector
 						xmlWriter.WriteEndElement();
 						// Cells are parsed with the current culture and written with the invariant
 						// one, so a comma-decimal value such as "35,68" is written as "35.68"
-						// whatever the user's locale. PopulateDataGrid fills localizedText45 with the
-						// latitude and latitudeColumn with the longitude.
-						string longitude = Convert.ToDouble(row.Cells[latitudeColumn].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
-						string latitude = Convert.ToDouble(row.Cells[localizedText45].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
+						// whatever the user's locale.
+						string longitude = Convert.ToDouble(row.Cells[longitudeColumn].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
+						string latitude = Convert.ToDouble(row.Cells[latitudeColumn].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
 						string altitude = Convert.ToDouble(row.Cells[altitudeColumn].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
 						string heading = Convert.ToDouble(row.Cells[headingColumn].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
 						xmlWriter.WriteStartElement("Point");

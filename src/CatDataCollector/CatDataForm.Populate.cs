@@ -73,56 +73,56 @@ namespace CatDataCollector
 
                 // Each column is keyed by the same name variable that later fills the row. A
                 // column renamed here must be renamed in the row assignments too.
-                DataColumn charserialNumberCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText01, typeof(string));
-                DataColumn schemaDateCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText02, typeof(string));
-                DataColumn titleCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText03, typeof(string));
-                DataColumn plantNumberCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText04, typeof(string));
-                DataColumn freeTextCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(freeTextColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(serialNumberColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(schemaColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(descriptionColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(plantNumberColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(freeTextColumn, typeof(string));
                 // Only the date column is typed as DateTime; every other column holds strings.
-                DataColumn dateCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(dateColumn, typeof(DateTime));
-                DataColumn timeCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(descriptionColumn, typeof(string));
-                DataColumn rtcUpdatedCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText08, typeof(string));
-                DataColumn depthCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(labelColumn, typeof(string));
-                DataColumn signalStrengthCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText10, typeof(string));
-                DataColumn powerSignalCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText11, typeof(string));
-                DataColumn radioSignalCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText12, typeof(string));
-                DataColumn genny33SignalCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText13, typeof(string));
-                DataColumn gennyHFSignalCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText14, typeof(string));
-                DataColumn sensitivityControlCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText15, typeof(string));
-                DataColumn operatingModeCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText16, typeof(string));
-                DataColumn lineSondeDepthCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText17, typeof(string));
-                DataColumn userStrikeAlertCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText18, typeof(string));
-                DataColumn swingWarningCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText19, typeof(string));
-                DataColumn strikeAlertWarningCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText20, typeof(string));
-                DataColumn batteryStatusCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText21, typeof(string));
-                DataColumn dopStatusCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText22, typeof(string));
-                DataColumn overloadWarningCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText23, typeof(string));
-                DataColumn bladeAngleCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText24, typeof(string));
-                DataColumn paddleAngleCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText25, typeof(string));
-                DataColumn powerAudioIndicatorCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText26, typeof(string));
-                DataColumn radioAudioIndicatorCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText27, typeof(string));
-                DataColumn genny33AudioIndicatorCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText28, typeof(string));
-                DataColumn gennyHFAudioIndicatorCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText29, typeof(string));
-                DataColumn register1Col = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText30, typeof(string));
-                DataColumn register2Col = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText31, typeof(string));
-                DataColumn register3Col = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText32, typeof(string));
-                DataColumn register4Col = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText33, typeof(string));
-                DataColumn dateGPSCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText34, typeof(string));
-                DataColumn utcCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText35, typeof(string));
-                DataColumn horizontalDilutionCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(accuracyColumn, typeof(string));
-                DataColumn altitudeCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(altitudeColumn, typeof(string));
-                DataColumn geoidIDCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText38, typeof(string));
-                DataColumn dgpsTimeCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText39, typeof(string));
-                DataColumn dgpsIDCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText40, typeof(string));
-                DataColumn geoidUnitsCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText41, typeof(string));
-                DataColumn gpsFixCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText42, typeof(string));
-                DataColumn numberSatellitesCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText43, typeof(string));
-                DataColumn altitudeUnitsCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText44, typeof(string));
-                DataColumn latitudeCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText45, typeof(string));
-                DataColumn longitudeCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(latitudeColumn, typeof(string));
-                DataColumn timeReferenceCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText47, typeof(string));
-                DataColumn headingCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(headingColumn, typeof(string));
-                DataColumn groundSpeedCol = CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(localizedText49, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(dateColumn, typeof(DateTime));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(timeColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(rtcUpdatedColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(depthColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(signalStrengthColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(powerSignalColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(radioSignalColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(genny33SignalColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(gennyHFSignalColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(sensitivityControlColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(operatingModeColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(lineSondeDepthColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(userStrikeAlertColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(swingWarningColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(strikeAlertWarningColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(batteryStatusColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(dopStatusColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(overloadWarningColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(bladeAngleColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(paddleAngleColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(powerAudioIndicatorColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(radioAudioIndicatorColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(genny33AudioIndicatorColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(gennyHFAudioIndicatorColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(register1Column, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(register2Column, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(register3Column, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(register4Column, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(gpsDateColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(utcColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(accuracyColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(altitudeColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(geoidIdColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(dgpsTimeColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(dgpsIdColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(geoidUnitsColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(gpsFixColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(numberSatellitesColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(altitudeUnitsColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(latitudeColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(longitudeColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(timeReferenceColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(headingColumn, typeof(string));
+                CatDataTable.CatDataTable.Instance.mDataTable.Columns.Add(groundSpeedColumn, typeof(string));
 
 
                 // These depth labels are looked up once here instead of once per record.
@@ -234,10 +234,10 @@ namespace CatDataCollector
                                     {
 
                                         DataRow dr = CatDataTable.CatDataTable.Instance.mDataTable.NewRow();
-                                        dr[localizedText01] = serialNumber;
-                                        dr[localizedText02] = unitLoggingData.Schema.ToString();
-                                        dr[localizedText03] = unitLoggingData.UserData.Description;
-                                        dr[localizedText04] = unitLoggingData.UserData.PlantNumber;
+                                        dr[serialNumberColumn] = serialNumber;
+                                        dr[schemaColumn] = unitLoggingData.Schema.ToString();
+                                        dr[descriptionColumn] = unitLoggingData.UserData.Description;
+                                        dr[plantNumberColumn] = unitLoggingData.UserData.PlantNumber;
                                         dr[freeTextColumn] = unitLoggingData.UserData.FreeText;
 
                                         // An empty converted date leaves the cell as DBNull
@@ -247,78 +247,78 @@ namespace CatDataCollector
                                             dr[dateColumn] = new DateTime(newRTCDate.Year, newRTCDate.Month, newRTCDate.Day);
                                         }
 
-                                        dr[descriptionColumn] = newRTCTime.AsString();
-                                        dr[localizedText08] = unitLoggingData.LocatorData.RTCUpdated;
+                                        dr[timeColumn] = newRTCTime.AsString();
+                                        dr[rtcUpdatedColumn] = unitLoggingData.LocatorData.RTCUpdated;
 
                                         // Depth values 0, 65535, 65534, 65533, 65532 and 19999 are
                                         // reserved codes shown as localized labels. Any other
                                         // value is a measured depth, padded to five digits before
                                         // conversion, so 123 becomes "00123".
                                         if ((unitLoggingData.LocatorData.Depth == 0) || (unitLoggingData.LocatorData.Depth == 65535))
-                                            dr[labelColumn] = NoDepth;
+                                            dr[depthColumn] = NoDepth;
                                         else if (unitLoggingData.LocatorData.Depth == 65534)
-                                            dr[labelColumn] = TooStrong;
+                                            dr[depthColumn] = TooStrong;
                                         else if (unitLoggingData.LocatorData.Depth == 65533)
-                                            dr[labelColumn] = Deeper;
+                                            dr[depthColumn] = Deeper;
                                         else if (unitLoggingData.LocatorData.Depth == 65532)
-                                            dr[labelColumn] = GDP;
+                                            dr[depthColumn] = GDP;
                                         else if (unitLoggingData.LocatorData.Depth == 19999)
-                                            dr[labelColumn] = Low;
+                                            dr[depthColumn] = Low;
                                         else
-                                            dr[labelColumn] = CatCommon.CommonData.Depth.ConvertToDepthFormat(unitLoggingData.LocatorData.Depth.ToString("D5"), DepthFormat);
+                                            dr[depthColumn] = CatCommon.CommonData.Depth.ConvertToDepthFormat(unitLoggingData.LocatorData.Depth.ToString("D5"), DepthFormat);
 
-                                        dr[localizedText10] = (unitLoggingData.LocatorData.SignalStrength * 100.0f).ToString("000");
-                                        dr[localizedText11] = (unitLoggingData.LocatorData.PowerSignal * 100.0f).ToString("000");
-                                        dr[localizedText12] = (unitLoggingData.LocatorData.RadioSignal * 100.0f).ToString("000");
-                                        dr[localizedText13] = (unitLoggingData.LocatorData.Genny33Signal * 100.0f).ToString("000");
-                                        dr[localizedText14] = (unitLoggingData.LocatorData.GennyHFSignal * 100.0f).ToString("000");
-                                        dr[localizedText15] = (unitLoggingData.LocatorData.SensitivityControl * 100.0f).ToString("00000");
-                                        dr[localizedText16] = unitLoggingData.LocatorData.OperatingMode;
-                                        dr[localizedText17] = unitLoggingData.LocatorData.LineSondeDepth;
-                                        dr[localizedText18] = unitLoggingData.LocatorData.UserStrikeAlert;
-                                        dr[localizedText19] = unitLoggingData.LocatorData.SwingWarningRaised;
-                                        dr[localizedText20] = unitLoggingData.LocatorData.StrikeAlertWarningRaised;
-                                        dr[localizedText21] = unitLoggingData.LocatorData.BatteryStatus;
-                                        dr[localizedText22] = unitLoggingData.LocatorData.DOPStatus;
-                                        dr[localizedText23] = unitLoggingData.LocatorData.OverloadWarning;
-                                        dr[localizedText24] = unitLoggingData.LocatorData.BladeAngle;
-                                        dr[localizedText25] = unitLoggingData.LocatorData.PaddleAngle;
-                                        dr[localizedText26] = unitLoggingData.LocatorData.PowerAudioIndicator;
-                                        dr[localizedText27] = unitLoggingData.LocatorData.RadioAudioIndicator;
-                                        dr[localizedText28] = unitLoggingData.LocatorData.Genny33AudioIndicator;
-                                        dr[localizedText29] = unitLoggingData.LocatorData.GennyHFAudioIndicator;
-                                        dr[localizedText30] = unitLoggingData.LocatorData.Register1.ToString();
-                                        dr[localizedText31] = unitLoggingData.LocatorData.Register2.ToString();
-                                        dr[localizedText32] = unitLoggingData.LocatorData.Register3.ToString();
-                                        dr[localizedText33] = unitLoggingData.LocatorData.Register4.ToString();
+                                        dr[signalStrengthColumn] = (unitLoggingData.LocatorData.SignalStrength * 100.0f).ToString("000");
+                                        dr[powerSignalColumn] = (unitLoggingData.LocatorData.PowerSignal * 100.0f).ToString("000");
+                                        dr[radioSignalColumn] = (unitLoggingData.LocatorData.RadioSignal * 100.0f).ToString("000");
+                                        dr[genny33SignalColumn] = (unitLoggingData.LocatorData.Genny33Signal * 100.0f).ToString("000");
+                                        dr[gennyHFSignalColumn] = (unitLoggingData.LocatorData.GennyHFSignal * 100.0f).ToString("000");
+                                        dr[sensitivityControlColumn] = (unitLoggingData.LocatorData.SensitivityControl * 100.0f).ToString("00000");
+                                        dr[operatingModeColumn] = unitLoggingData.LocatorData.OperatingMode;
+                                        dr[lineSondeDepthColumn] = unitLoggingData.LocatorData.LineSondeDepth;
+                                        dr[userStrikeAlertColumn] = unitLoggingData.LocatorData.UserStrikeAlert;
+                                        dr[swingWarningColumn] = unitLoggingData.LocatorData.SwingWarningRaised;
+                                        dr[strikeAlertWarningColumn] = unitLoggingData.LocatorData.StrikeAlertWarningRaised;
+                                        dr[batteryStatusColumn] = unitLoggingData.LocatorData.BatteryStatus;
+                                        dr[dopStatusColumn] = unitLoggingData.LocatorData.DOPStatus;
+                                        dr[overloadWarningColumn] = unitLoggingData.LocatorData.OverloadWarning;
+                                        dr[bladeAngleColumn] = unitLoggingData.LocatorData.BladeAngle;
+                                        dr[paddleAngleColumn] = unitLoggingData.LocatorData.PaddleAngle;
+                                        dr[powerAudioIndicatorColumn] = unitLoggingData.LocatorData.PowerAudioIndicator;
+                                        dr[radioAudioIndicatorColumn] = unitLoggingData.LocatorData.RadioAudioIndicator;
+                                        dr[genny33AudioIndicatorColumn] = unitLoggingData.LocatorData.Genny33AudioIndicator;
+                                        dr[gennyHFAudioIndicatorColumn] = unitLoggingData.LocatorData.GennyHFAudioIndicator;
+                                        dr[register1Column] = unitLoggingData.LocatorData.Register1.ToString();
+                                        dr[register2Column] = unitLoggingData.LocatorData.Register2.ToString();
+                                        dr[register3Column] = unitLoggingData.LocatorData.Register3.ToString();
+                                        dr[register4Column] = unitLoggingData.LocatorData.Register4.ToString();
 
                                         rtcDateString = convertedRTCUTCDate.ConvertDateToString(DateFormat);
                                         if (string.IsNullOrEmpty(rtcDateString) == false)
                                         {
-                                            dr[localizedText34] = rtcDateString;
+                                            dr[gpsDateColumn] = rtcDateString;
                                         }
 
-                                        dr[localizedText35] = unitLoggingData.GpsData.UTC.ToString("D");
+                                        dr[utcColumn] = unitLoggingData.GpsData.UTC.ToString("D");
                                         dr[accuracyColumn] = unitLoggingData.GpsData.HorizontalDilution.ToString("D");
                                         dr[altitudeColumn] = unitLoggingData.GpsData.Altitude.ToString("D");
-                                        dr[localizedText38] = unitLoggingData.GpsData.GeoID.ToString("D");
-                                        dr[localizedText39] = unitLoggingData.GpsData.DGPSTime;
-                                        dr[localizedText40] = unitLoggingData.GpsData.DGPSID;
-                                        dr[localizedText41] = (CatCommon.CatLoggingData.eGeoidUnits)unitLoggingData.GpsData.GeoIDUnits;
+                                        dr[geoidIdColumn] = unitLoggingData.GpsData.GeoID.ToString("D");
+                                        dr[dgpsTimeColumn] = unitLoggingData.GpsData.DGPSTime;
+                                        dr[dgpsIdColumn] = unitLoggingData.GpsData.DGPSID;
+                                        dr[geoidUnitsColumn] = (CatCommon.CatLoggingData.eGeoidUnits)unitLoggingData.GpsData.GeoIDUnits;
 
-                                        dr[localizedText42] = (CatCommon.CatLoggingData.eGpsFix)unitLoggingData.GpsData.GPSFix;
-                                        dr[localizedText43] = unitLoggingData.GpsData.NumberSatellites;
+                                        dr[gpsFixColumn] = (CatCommon.CatLoggingData.eGpsFix)unitLoggingData.GpsData.GPSFix;
+                                        dr[numberSatellitesColumn] = unitLoggingData.GpsData.NumberSatellites;
 
-                                        dr[localizedText44] = ToAltitudeUnits(unitLoggingData.GpsData.AltitudeUnits);
+                                        dr[altitudeUnitsColumn] = ToAltitudeUnits(unitLoggingData.GpsData.AltitudeUnits);
 
-                                        dr[localizedText45] = unitLoggingData.GpsData.Latitude.ToString("0.000000");
-                                        dr[latitudeColumn] = unitLoggingData.GpsData.Longitude.ToString("0.000000");
+                                        dr[latitudeColumn] = unitLoggingData.GpsData.Latitude.ToString("0.000000");
+                                        dr[longitudeColumn] = unitLoggingData.GpsData.Longitude.ToString("0.000000");
 
-                                        dr[localizedText47] = (CatCommon.CatLoggingData.eTimeReference)unitLoggingData.GpsData.TimeReference;
+                                        dr[timeReferenceColumn] = (CatCommon.CatLoggingData.eTimeReference)unitLoggingData.GpsData.TimeReference;
 
 
                                         dr[headingColumn] = unitLoggingData.GpsData.Heading.ToString("D");
-                                        dr[localizedText49] = unitLoggingData.GpsData.GroundSpeed.ToString("D");
+                                        dr[groundSpeedColumn] = unitLoggingData.GpsData.GroundSpeed.ToString("D");
 
                                         CatDataTable.CatDataTable.Instance.mDataTable.Rows.Add(dr);
 

@@ -10,14 +10,14 @@ namespace CatDataCollector
             this.mainToolStrip = new System.Windows.Forms.ToolStrip();
             this.referenceButton = new System.Windows.Forms.ToolStripDropDownButton();
             this.firstSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.exportDropDownButton = new System.Windows.Forms.ToolStripDropDownButton();
-            this.exportSelectedMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.exportAllMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.optionsDropDownButton = new System.Windows.Forms.ToolStripDropDownButton();
+            this.optionsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.dataFilterMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.exportReferenceMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.selectColumnsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.secondSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.filterButton = new System.Windows.Forms.ToolStripButton();
-            this.filterButton2 = new System.Windows.Forms.ToolStripButton();
+            this.refreshButton = new System.Windows.Forms.ToolStripButton();
+            this.exportButton = new System.Windows.Forms.ToolStripButton();
             this.chooseFieldsButton = new System.Windows.Forms.ToolStripButton();
             this.kmlButton = new System.Windows.Forms.ToolStripButton();
             this.dataGrid = new System.Windows.Forms.DataGridView();
@@ -34,10 +34,10 @@ namespace CatDataCollector
             this.mainToolStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.referenceButton,
             this.firstSeparator,
-            this.exportDropDownButton,
+            this.optionsDropDownButton,
             this.secondSeparator,
-            this.filterButton,
-            this.filterButton2,
+            this.refreshButton,
+            this.exportButton,
             this.chooseFieldsButton,
             this.kmlButton});
             this.mainToolStrip.Location = new System.Drawing.Point(0, 0);
@@ -54,55 +54,55 @@ namespace CatDataCollector
             this.referenceButton.DropDownOpened += new System.EventHandler(this.OnReferenceControlFocus);
             this.referenceButton.DropDownClosed += new System.EventHandler(this.OnFormFocusRequested);
             // 
-            // exportDropDownButton
+            // optionsDropDownButton
             // 
-            this.exportDropDownButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-            this.exportDropDownButton.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.exportSelectedMenuItem,
-            this.exportAllMenuItem,
+            this.optionsDropDownButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.optionsDropDownButton.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.optionsMenuItem,
+            this.dataFilterMenuItem,
             this.menuSeparator,
-            this.exportReferenceMenuItem});
-            this.exportDropDownButton.Name = "exportDropDownButton";
-            this.exportDropDownButton.Text = "Options: ";
+            this.selectColumnsMenuItem});
+            this.optionsDropDownButton.Name = "optionsDropDownButton";
+            this.optionsDropDownButton.Text = "Options: ";
             // 
-            // exportSelectedMenuItem
+            // optionsMenuItem
             // 
-            this.exportSelectedMenuItem.Name = "exportSelectedMenuItem";
-            this.exportSelectedMenuItem.Text = "Options...";
-            this.exportSelectedMenuItem.Click += new System.EventHandler(this.OnOpenFilterClick);
+            this.optionsMenuItem.Name = "optionsMenuItem";
+            this.optionsMenuItem.Text = "Options...";
+            this.optionsMenuItem.Click += new System.EventHandler(this.OnOpenOptionsClick);
             // 
-            // exportAllMenuItem
+            // dataFilterMenuItem
             // 
-            this.exportAllMenuItem.Name = "exportAllMenuItem";
-            this.exportAllMenuItem.Text = "Data Filter...";
-            this.exportAllMenuItem.Click += new System.EventHandler(this.OnOpenSettingsClick);
+            this.dataFilterMenuItem.Name = "dataFilterMenuItem";
+            this.dataFilterMenuItem.Text = "Data Filter...";
+            this.dataFilterMenuItem.Click += new System.EventHandler(this.OnOpenDataFilterClick);
             // 
-            // exportReferenceMenuItem
+            // selectColumnsMenuItem
             // 
-            this.exportReferenceMenuItem.Name = "exportReferenceMenuItem";
-            this.exportReferenceMenuItem.Text = "Select Columns...";
-            this.exportReferenceMenuItem.Click += new System.EventHandler(this.OnOpenSelectionClick);
+            this.selectColumnsMenuItem.Name = "selectColumnsMenuItem";
+            this.selectColumnsMenuItem.Text = "Select Columns...";
+            this.selectColumnsMenuItem.Click += new System.EventHandler(this.OnOpenFieldChooserClick);
             // 
-            // filterButton
+            // refreshButton
             // 
-            this.filterButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-            this.filterButton.Name = "filterButton";
-            this.filterButton.Text = "Refresh Data";
-            this.filterButton.Click += new System.EventHandler(this.HandleDisplayChanged);
+            this.refreshButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.refreshButton.Name = "refreshButton";
+            this.refreshButton.Text = "Refresh Data";
+            this.refreshButton.Click += new System.EventHandler(this.HandleDisplayChanged);
             // 
-            // filterButton2
+            // exportButton
             // 
-            this.filterButton2.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-            this.filterButton2.Name = "filterButton2";
-            this.filterButton2.Text = "Export";
-            this.filterButton2.Click += new System.EventHandler(this.OnExportClick);
+            this.exportButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.exportButton.Name = "exportButton";
+            this.exportButton.Text = "Export";
+            this.exportButton.Click += new System.EventHandler(this.OnExportClick);
             // 
             // chooseFieldsButton
             // 
             this.chooseFieldsButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
             this.chooseFieldsButton.Name = "chooseFieldsButton";
             this.chooseFieldsButton.Text = "Save Options";
-            this.chooseFieldsButton.Click += new System.EventHandler(this.OnOpenSelectionClick);
+            this.chooseFieldsButton.Click += new System.EventHandler(this.OnOpenFieldChooserClick);
             // 
             // kmlButton
             // 

@@ -42,8 +42,8 @@ namespace CatDataCollector
 
                 //
                 DateFormat eDateFormat = CatCommon.CatRegistry.CatRegistry.Instance.GetDateFormat();
-                // Save the Flight Number as we are finding data rows
-                string szFlightNumber = string.Empty;
+                // Save the serial number as we are finding data rows
+                string szSerialNumber = string.Empty;
                 //
                 foreach (DataGridViewRow drXMLRow in this.dataGrid.Rows)
                 {
@@ -53,11 +53,11 @@ namespace CatDataCollector
                     {
                         if (drXMLRow.Visible)
                         {
-                            if (string.IsNullOrEmpty(szFlightNumber))
+                            if (string.IsNullOrEmpty(szSerialNumber))
                             {
-                                // The first selected visible row sets the flight whose file is
+                                // The first selected visible row sets the unit whose file is
                                 // updated first.
-                                szFlightNumber = drXMLRow.Cells[this.serialNumberColumn].Value.ToString();
+                                szSerialNumber = drXMLRow.Cells[this.serialNumberColumn].Value.ToString();
                             }
                             // Strip off any UTC component of the string 
                             string szTmpDate = drXMLRow.Cells[this.dateColumn].Value.ToString();
@@ -76,7 +76,7 @@ namespace CatDataCollector
                             string[] szTime = drXMLRow.Cells[this.timeColumn].Value.ToString().Split(':');
                             // The time cell must hold three colon-separated parts, each 0 to 255
                             // for Convert.ToByte. Anything else throws, and the catch ends the
-                            // whole pass: flights already written stay written, later ones are not
+                            // whole pass: units already written stay written, later ones are not
                             // touched.
                             Time tzTime = new Time(Convert.ToByte(szTime[0]), Convert.ToByte(szTime[1]), Convert.ToByte(szTime[2]));
 
@@ -87,32 +87,32 @@ namespace CatDataCollector
                             // to UpdateLogReference holds UTC date and time.
                             CatCommon.Utilities.Utilities.ConvertTZtoUTC(tzDate, tzTime, timeZone, ref utcDate, ref utcTime);
 
-                            // Rows are grouped by runs of the same flight number in grid order. A
-                            // flight that shows up again after a different one gets its own read,
+                            // Rows are grouped by runs of the same serial number in grid order. A
+                            // unit that shows up again after a different one gets its own read,
                             // update and write.
-                            if (szFlightNumber == drXMLRow.Cells[this.serialNumberColumn].Value.ToString())
+                            if (szSerialNumber == drXMLRow.Cells[this.serialNumberColumn].Value.ToString())
                             {
                                 // Add all logs together in dateTimeLogs
                                 dateTimeLogs.Add(Tuple.Create(utcDate, utcTime.AsString()));
                                 // The grid cells get the same reference, plant number and free
                                 // text that go to the log file, so the display matches what is
                                 // saved.
-                                drXMLRow.Cells[this.descriptionColumn].Value = this.populateText;
-                                drXMLRow.Cells[this.plantNumberColumn].Value = this.filterText;
+                                drXMLRow.Cells[this.descriptionColumn].Value = this.referenceValue;
+                                drXMLRow.Cells[this.plantNumberColumn].Value = this.plantNumberValue;
                                 drXMLRow.Cells[this.freeTextColumn].Value = this.freeTextValue;
                             }
                             else
                             {
-                                // A change of flight flushes the logs gathered so far to the
-                                // previous flight's file before the new run starts.
+                                // A change of unit flushes the logs gathered so far to the
+                                // previous unit's file before the new run starts.
                                 if (dateTimeLogs.Count > 0)
                                 {
-                                    string sLogFile = CatLoggingData.FileName(szFlightNumber);
+                                    string sLogFile = CatLoggingData.FileName(szSerialNumber);
                                     // 
                                     CatLoggingData cCatLoggingData = new CatLoggingData();
                                     bRet = CatLoggingData.Read(sLogFile, ref cCatLoggingData);
                                     // Update the log reference data
-                                    cCatLoggingData.UpdateLogReference(dateTimeLogs, this.populateText, this.filterText, this.freeTextValue);
+                                    cCatLoggingData.UpdateLogReference(dateTimeLogs, this.referenceValue, this.plantNumberValue, this.freeTextValue);
                                     // Write the data to the correct file, if it could be read
                                     if (bRet)
                                     {
@@ -122,11 +122,11 @@ namespace CatDataCollector
                                     dateTimeLogs.Clear();
                                     // The current row opens the new run, so it is added here
                                     // rather than lost.
-                                    szFlightNumber = drXMLRow.Cells[this.serialNumberColumn].Value.ToString();
+                                    szSerialNumber = drXMLRow.Cells[this.serialNumberColumn].Value.ToString();
                                     // And add the latest one to the new list
                                     dateTimeLogs.Add(Tuple.Create(utcDate, utcTime.AsString()));
-                                    drXMLRow.Cells[this.descriptionColumn].Value = this.populateText;
-                                    drXMLRow.Cells[this.plantNumberColumn].Value = this.filterText;
+                                    drXMLRow.Cells[this.descriptionColumn].Value = this.referenceValue;
+                                    drXMLRow.Cells[this.plantNumberColumn].Value = this.plantNumberValue;
                                     drXMLRow.Cells[this.freeTextColumn].Value = this.freeTextValue;
                                 }
                             }
@@ -136,13 +136,13 @@ namespace CatDataCollector
                 // 
                 if (dateTimeLogs.Count > 0)
                 {
-                    // This writes the last run, which no change of flight ever flushed.
-                    string sLogFile = CatLoggingData.FileName(szFlightNumber);
+                    // This writes the last run, which no change of unit ever flushed.
+                    string sLogFile = CatLoggingData.FileName(szSerialNumber);
                     // 
                     CatLoggingData cCatLoggingData = new CatLoggingData();
                     bRet = CatLoggingData.Read(sLogFile, ref cCatLoggingData);
                     // Update the log reference data
-                    cCatLoggingData.UpdateLogReference(dateTimeLogs, this.populateText, this.filterText, this.freeTextValue);
+                    cCatLoggingData.UpdateLogReference(dateTimeLogs, this.referenceValue, this.plantNumberValue, this.freeTextValue);
                     // Write the data to the correct file, if it could be read
                     if (bRet)
                     {
@@ -201,7 +201,7 @@ namespace CatDataCollector
 
         private void OnFormFocusRequested(object sender, System.EventArgs e)
         {
-            bool b = this.Focus();
+            this.Focus();
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace CatDataCollector
             try
             {
                 CatCommon.KMLOptionsForm.KMLOptionsForm cKMLOptionsForm = new CatCommon.KMLOptionsForm.KMLOptionsForm();
-                DialogResult dlgResult = cKMLOptionsForm.ShowDialog();
+                cKMLOptionsForm.ShowDialog();
             }
             catch (Exception exc)
             {
@@ -267,8 +267,8 @@ namespace CatDataCollector
                 // called.
                 this.referenceButton.HideDropDown();
 
-                this.populateText = e.mszReference;
-                this.filterText = e.mszPlantNumber;
+                this.referenceValue = e.mszReference;
+                this.plantNumberValue = e.mszPlantNumber;
                 this.freeTextValue = e.mszFreeText;
                 this.StartReference();
             }
@@ -311,7 +311,7 @@ namespace CatDataCollector
                 // The caption is the tag text, then the count of selected rows between two fixed
                 // strings. Both buttons use the same pattern.
                 this.referenceButton.Text = CatCommon.LanguageData.LanguageData.Instance.GetTagFromName(EmbeddedResources.StringTable.ReadString(4891), EmbeddedResources.StringTable.ReadString(5025)) + EmbeddedResources.StringTable.ReadString(15239) + this.dataGrid.SelectedRows.Count.ToString() + EmbeddedResources.StringTable.ReadString(15244);
-                this.exportDropDownButton.Text = CatCommon.LanguageData.LanguageData.Instance.GetTagFromName(EmbeddedResources.StringTable.ReadString(6698), EmbeddedResources.StringTable.ReadString(6840)) + EmbeddedResources.StringTable.ReadString(15239) + this.dataGrid.SelectedRows.Count.ToString() + EmbeddedResources.StringTable.ReadString(15244);
+                this.optionsDropDownButton.Text = CatCommon.LanguageData.LanguageData.Instance.GetTagFromName(EmbeddedResources.StringTable.ReadString(6698), EmbeddedResources.StringTable.ReadString(6840)) + EmbeddedResources.StringTable.ReadString(15239) + this.dataGrid.SelectedRows.Count.ToString() + EmbeddedResources.StringTable.ReadString(15244);
                 this.UpdateSelectionDisplay();
             }
             catch (Exception exc)

@@ -220,7 +220,7 @@ namespace CatDataCollector
 		/// </summary>
 		public void Output()
 		{
-			this.ExportKml(this, new CatDataEvent.CatDataEvent.OutputEventArgs(pendingStatus));
+			this.ExportKml(this, new CatDataEvent.CatDataEvent.OutputEventArgs(exportFileName));
 		}
 
 		/// <summary>

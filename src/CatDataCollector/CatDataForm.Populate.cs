@@ -11,7 +11,7 @@ namespace CatDataCollector
 {
     public partial class CatDataForm : Form
     {
-        private void OnOpenSelectionClick(object sender, EventArgs e)
+        private void OnOpenFieldChooserClick(object sender, EventArgs e)
         {
             // Dialog failures are logged and not shown, so the main form stays open.
             try
@@ -19,7 +19,7 @@ namespace CatDataCollector
                 // The chooser is refilled every time before it opens.
                 fieldChooser.Populate();
 
-                DialogResult result = fieldChooser.ShowDialog();
+                fieldChooser.ShowDialog();
             }
             catch (Exception exc)
             {
@@ -27,11 +27,11 @@ namespace CatDataCollector
             }
         }
 
-        private void OnOpenSettingsClick(object sender, EventArgs e)
+        private void OnOpenDataFilterClick(object sender, EventArgs e)
         {
             try
             {
-                DialogResult result = dataFilter.ShowDialog();
+                dataFilter.ShowDialog();
             }
             catch (Exception exc)
             {
@@ -39,11 +39,11 @@ namespace CatDataCollector
             }
         }
 
-        private void OnOpenFilterClick(object sender, EventArgs e)
+        private void OnOpenOptionsClick(object sender, EventArgs e)
         {
             try
             {
-                DialogResult result = options.ShowDialog();
+                options.ShowDialog();
             }
             catch (Exception exc)
             {
@@ -341,10 +341,8 @@ namespace CatDataCollector
                     {
                         string caption = CatCommon.LanguageData.LanguageData.Instance.GetTagFromName("CommonStrings", "CommonMsgBoxWarning");
                         string messageBoxText = CatCommon.LanguageData.LanguageData.Instance.GetTagFromName("Locator", "Row_Limit_Exceeded");
-                        System.Windows.Forms.MessageBoxButtons button = MessageBoxButtons.OK;
-                        System.Windows.Forms.MessageBoxIcon icon = MessageBoxIcon.Hand;
 
-                        DialogResult result = MessageBox.Show(messageBoxText, caption, button, icon);
+                        MessageBox.Show(messageBoxText, caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         break;
                     }
                 }

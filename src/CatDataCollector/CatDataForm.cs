@@ -37,8 +37,8 @@ namespace CatDataCollector
         private ToolStripControlHost referenceHost;
         private ToolStripDropDown referenceDropDown;
 
-        private string populateText;
-        private string filterText;
+        private string referenceValue;
+        private string plantNumberValue;
         private string freeTextValue;
 
         private Thread populateWorker;
@@ -51,27 +51,27 @@ namespace CatDataCollector
         private ManualResetEvent referenceFinished;
         public ReferenceThreadFinished mReferenceThreadFinished;
 
-        private Thread populateThread;
+        private Thread exportWorker;
         private ManualResetEvent exportStart;
         private ManualResetEvent exportDone;
-        public FilterThreadFinished mExportThreadFinished;
+        public ExportThreadFinished mExportThreadFinished;
 
-        private string pendingStatus;
+        private string exportFileName;
         private bool exitRequested;
 
         private IContainer components;
         private ToolStrip mainToolStrip;
-        private ToolStripButton filterButton2;
+        private ToolStripButton exportButton;
         private DataGridView dataGrid;
         private StatusStrip statusBar;
         private SaveFileDialog exportDialog;
         private ToolStripStatusLabel statusLabel;
-        private ToolStripButton filterButton;
-        private ToolStripDropDownButton exportDropDownButton;
-        private ToolStripMenuItem exportSelectedMenuItem;
-        private ToolStripMenuItem exportAllMenuItem;
+        private ToolStripButton refreshButton;
+        private ToolStripDropDownButton optionsDropDownButton;
+        private ToolStripMenuItem optionsMenuItem;
+        private ToolStripMenuItem dataFilterMenuItem;
         private ToolStripSeparator menuSeparator;
-        private ToolStripMenuItem exportReferenceMenuItem;
+        private ToolStripMenuItem selectColumnsMenuItem;
         private ToolStripButton chooseFieldsButton;
         private ToolStripSeparator secondSeparator;
         private ToolStripButton kmlButton;
@@ -161,12 +161,12 @@ namespace CatDataCollector
             mReferenceThreadFinished = new ReferenceThreadFinished(FinishReference);
 
             //
-            // Filter logic
+            // Export logic
             //
             exportStart = new ManualResetEvent(false);
             exportDone = new ManualResetEvent(false);
 
-            mExportThreadFinished = new FilterThreadFinished(FilterFinished);
+            mExportThreadFinished = new ExportThreadFinished(FinishExport);
 
             //
             // Instantiate field chooser
@@ -196,9 +196,9 @@ namespace CatDataCollector
             //
             // Default values
             //
-            pendingStatus = String.Empty;
-            populateText = String.Empty;
-            filterText = String.Empty;
+            exportFileName = String.Empty;
+            referenceValue = String.Empty;
+            plantNumberValue = String.Empty;
             freeTextValue = String.Empty;
 
             //
@@ -258,11 +258,11 @@ namespace CatDataCollector
                 //
                 // ToolStripButtons
                 //
-                filterButton2.Text = LanguageData.Instance.GetTagFromName("exportData", "Export");
-                filterButton2.ToolTipText = LanguageData.Instance.GetTagFromName("exportDataTooltip", "Press button to export data");
+                exportButton.Text = LanguageData.Instance.GetTagFromName("exportData", "Export");
+                exportButton.ToolTipText = LanguageData.Instance.GetTagFromName("exportDataTooltip", "Press button to export data");
 
-                filterButton.Text = LanguageData.Instance.GetTagFromName("refreshData", "Refresh Data");
-                filterButton.ToolTipText = LanguageData.Instance.GetTagFromName("refreshDataTooltip", "Press button to refresh data from the database");
+                refreshButton.Text = LanguageData.Instance.GetTagFromName("refreshData", "Refresh Data");
+                refreshButton.ToolTipText = LanguageData.Instance.GetTagFromName("refreshDataTooltip", "Press button to refresh data from the database");
 
                 chooseFieldsButton.Text = LanguageData.Instance.GetTagFromName("saveCorridor", "Save Options");
                 chooseFieldsButton.ToolTipText = LanguageData.Instance.GetTagFromName("saveCorridorTooltip", "Press button to save all options to an XML file of Arcview parking corridor(s)");
@@ -282,11 +282,11 @@ namespace CatDataCollector
                 //
                 // Drop-Down
                 //
-                exportDropDownButton.Text = LanguageData.Instance.GetTagFromName("optionsDropdown", "Options") + ": ";
+                optionsDropDownButton.Text = LanguageData.Instance.GetTagFromName("optionsDropdown", "Options") + ": ";
 
-                exportSelectedMenuItem.ToolTipText = LanguageData.Instance.GetTagFromName("limitRecordsTooltip", "Limit data (User defined)");
-                exportAllMenuItem.ToolTipText = LanguageData.Instance.GetTagFromName("queryWizardTooltip", "Filter data with the Query Wizard");
-                exportReferenceMenuItem.ToolTipText = LanguageData.Instance.GetTagFromName("selectColumnsTooltip", "Select Columns (Attributes)");
+                optionsMenuItem.ToolTipText = LanguageData.Instance.GetTagFromName("limitRecordsTooltip", "Limit data (User defined)");
+                dataFilterMenuItem.ToolTipText = LanguageData.Instance.GetTagFromName("queryWizardTooltip", "Filter data with the Query Wizard");
+                selectColumnsMenuItem.ToolTipText = LanguageData.Instance.GetTagFromName("selectColumnsTooltip", "Select Columns (Attributes)");
 
             }catch (Exception ex)
             {
@@ -337,8 +337,8 @@ namespace CatDataCollector
                 //
                 // Run the thread which gathers the data from the database
                 //
-                bool resetResult = populateStarted.Reset();
-                bool resetResult2 = populateFinished.Reset();
+                populateStarted.Reset();
+                populateFinished.Reset();
                 populateWorker = new Thread(new ThreadStart(RunPopulateProcess));
                 populateWorker.Name = "Data Populate Thread";
                 // New threads are foreground by default, so the process stays alive until this
@@ -419,8 +419,8 @@ namespace CatDataCollector
                 //
                 // Run the thread which gathers the data from the database
                 //
-                bool resetResult = referenceStarted.Reset();
-                bool resetResult2 = referenceFinished.Reset();
+                referenceStarted.Reset();
+                referenceFinished.Reset();
                 // referenceStarted and referenceFinished are reset just before this worker starts,
                 // so it only sees signals from this run.
                 referenceWorker = new Thread(new ThreadStart(RunReferenceProcess));
@@ -430,7 +430,7 @@ namespace CatDataCollector
                 //
                 // Show wait form while data gathering is going on
                 //
-                DialogResult reult = waitForm.ShowDialog();
+                waitForm.ShowDialog();
             }
             catch (Exception ex)
             {
@@ -495,13 +495,13 @@ namespace CatDataCollector
                 {
                     return;
                 }
-                pendingStatus = exportDialog.FileName;
+                exportFileName = exportDialog.FileName;
 
-                bool resetResult = exportStart.Reset();
-                bool resetResult2 = exportDone.Reset();
-                populateThread = new Thread(new ThreadStart(RunExportThread));
-                populateThread.Name = "Data Export Thread";
-                populateThread.Start();
+                exportStart.Reset();
+                exportDone.Reset();
+                exportWorker = new Thread(new ThreadStart(RunExportThread));
+                exportWorker.Name = "Data Export Thread";
+                exportWorker.Start();
 
                 waitForm.ShowDialog();
             }
@@ -525,9 +525,9 @@ namespace CatDataCollector
         }
 
         //
-        // FilterFinished delegate method
+        // FinishExport delegate method
         //
-        private void FilterFinished()
+        private void FinishExport()
         {
             try
             {

@@ -7,5 +7,5 @@ namespace CatDataCollector
 
     public delegate void ReferenceThreadFinished();
 
-    public delegate void FilterThreadFinished();
+    public delegate void ExportThreadFinished();
 }

@@ -19,7 +19,7 @@ namespace CatDataCollector.Tests
             CatDataForm form = Start();
             Field<DataGridView>(form, "dataGrid").SelectAll();
             string file = Path.Combine(Folder, "out.kml");
-            Set(form, "pendingStatus", file);
+            Set(form, "exportFileName", file);
 
             form.Output();
 

@@ -46,7 +46,7 @@ namespace CatDataCollector.Tests
             CatDataForm form = Start();
             SelectionData.Write(new List<Selection> { new Selection { Id = "34-567", Dates = { "2026/11/05" } } });
 
-            Field<ToolStripButton>(form, "filterButton").PerformClick();
+            Field<ToolStripButton>(form, "refreshButton").PerformClick();
 
             Assert.Equal(2, Field<DataGridView>(form, "dataGrid").Rows.Count);
             Assert.Equal("No_Depth", Cell("34-567", "14:05:30", "14706"));
@@ -65,7 +65,7 @@ namespace CatDataCollector.Tests
             {
                 // Mono throws these paints' errors to the thread, where they end the program.
                 Call(grid, "OnKeyDown", new KeyEventArgs(Keys.End));
-                Field<ToolStripButton>(form, "filterButton").PerformClick();
+                Field<ToolStripButton>(form, "refreshButton").PerformClick();
                 Application.DoEvents();
                 Call(grid, "OnKeyDown", new KeyEventArgs(Keys.End));
                 reference.Set("REF-7", "PN-7", "dug");
@@ -172,7 +172,7 @@ namespace CatDataCollector.Tests
                     }
                     options.Close();
                 };
-                Call(form, "OnOpenFilterClick", form, EventArgs.Empty);
+                Call(form, "OnOpenOptionsClick", form, EventArgs.Empty);
             }
 
             Assert.Equal(0, stuck);

@@ -45,13 +45,13 @@ namespace CatDataCollector.OptionsForm
 		/// </summary>
 		private ToolTip ToolTip;
 		/// <summary>
-		/// 言語選択グループボックス
-		/// </summary>
-		private GroupBox GroupBoxLanguage;
-		/// <summary>
 		/// 深さ単位グループボックス
 		/// </summary>
 		private GroupBox GroupBoxDepthUnit;
+		/// <summary>
+		/// 日付フォーマットグループボックス
+		/// </summary>
+		private GroupBox GroupBoxDateFormat;
 		/// <summary>
 		/// 時刻の設定グループボックス
 		/// </summary>
@@ -111,12 +111,12 @@ namespace CatDataCollector.OptionsForm
 			ComboBoxTimeZone = new ComboBox();
 			ButtonCancel = new Button();
 			ToolTip = new ToolTip(components);
-			GroupBoxLanguage = new GroupBox();
 			GroupBoxDepthUnit = new GroupBox();
+			GroupBoxDateFormat = new GroupBox();
 			GroupBoxTimeAndDate = new GroupBox();
 			LabelTimeZoneSummerTimeNotAvailable = new Label();
-			GroupBoxLanguage.SuspendLayout();
 			GroupBoxDepthUnit.SuspendLayout();
+			GroupBoxDateFormat.SuspendLayout();
 			GroupBoxTimeAndDate.SuspendLayout();
 			SuspendLayout();
 
@@ -124,7 +124,7 @@ namespace CatDataCollector.OptionsForm
 			ComboBoxDepthUnit.DropDownStyle = ComboBoxStyle.DropDownList;
 			ComboBoxDepthUnit.FormattingEnabled = true;
 			ComboBoxDepthUnit.Location = new Point(16, 24);
-			ComboBoxDepthUnit.Name = "ComboBoxLanguage";
+			ComboBoxDepthUnit.Name = "ComboBoxDepthUnit";
 			ComboBoxDepthUnit.Size = new Size(173, 21);
 			ComboBoxDepthUnit.TabIndex = 30;
 			ComboBoxDepthUnit.SelectedIndexChanged += new EventHandler(ComboBoxDepthUnit_SelectedIndexChanged);
@@ -133,7 +133,7 @@ namespace CatDataCollector.OptionsForm
 			ComboBoxDateFormat.DropDownStyle = ComboBoxStyle.DropDownList;
 			ComboBoxDateFormat.FormattingEnabled = true;
 			ComboBoxDateFormat.Location = new Point(16, 26);
-			ComboBoxDateFormat.Name = "comboBoxUnit";
+			ComboBoxDateFormat.Name = "ComboBoxDateFormat";
 			ComboBoxDateFormat.Size = new Size(131, 21);
 			ComboBoxDateFormat.TabIndex = 28;
 			ComboBoxDateFormat.SelectedIndexChanged += new EventHandler(ComboBoxDateFormat_SelectedIndexChanged);
@@ -169,23 +169,23 @@ namespace CatDataCollector.OptionsForm
 			ButtonCancel.UseVisualStyleBackColor = true;
 			ButtonCancel.Click += new EventHandler(ButtonCancel_Click);
 
-			// グループボックス(言語選択)
-			GroupBoxLanguage.Controls.Add(ComboBoxDepthUnit);
-			GroupBoxLanguage.Location = new Point(177, 109);
-			GroupBoxLanguage.Name = "GroupBoxLanguage";
-			GroupBoxLanguage.Size = new Size(205, 63);
-			GroupBoxLanguage.TabIndex = 33;
-			GroupBoxLanguage.TabStop = false;
-			GroupBoxLanguage.Text = "Depth Unit";
-
 			// グループボックス(深さ単位)
-			GroupBoxDepthUnit.Controls.Add(ComboBoxDateFormat);
-			GroupBoxDepthUnit.Location = new Point(12, 109);
+			GroupBoxDepthUnit.Controls.Add(ComboBoxDepthUnit);
+			GroupBoxDepthUnit.Location = new Point(177, 109);
 			GroupBoxDepthUnit.Name = "GroupBoxDepthUnit";
-			GroupBoxDepthUnit.Size = new Size(159, 63);
-			GroupBoxDepthUnit.TabIndex = 34;
+			GroupBoxDepthUnit.Size = new Size(205, 63);
+			GroupBoxDepthUnit.TabIndex = 33;
 			GroupBoxDepthUnit.TabStop = false;
-			GroupBoxDepthUnit.Text = "Date Format";
+			GroupBoxDepthUnit.Text = "Depth Unit";
+
+			// グループボックス(日付フォーマット)
+			GroupBoxDateFormat.Controls.Add(ComboBoxDateFormat);
+			GroupBoxDateFormat.Location = new Point(12, 109);
+			GroupBoxDateFormat.Name = "GroupBoxDateFormat";
+			GroupBoxDateFormat.Size = new Size(159, 63);
+			GroupBoxDateFormat.TabIndex = 34;
+			GroupBoxDateFormat.TabStop = false;
+			GroupBoxDateFormat.Text = "Date Format";
 
 			// グループボックス(タイムゾーンコンボボックス)
 			GroupBoxTimeAndDate.Controls.Add(LabelTimeZoneSummerTimeNotAvailable);
@@ -213,8 +213,8 @@ namespace CatDataCollector.OptionsForm
 			CancelButton = ButtonCancel;
 			ClientSize = new Size(400, 221);
 			Controls.Add(GroupBoxTimeAndDate);
+			Controls.Add(GroupBoxDateFormat);
 			Controls.Add(GroupBoxDepthUnit);
-			Controls.Add(GroupBoxLanguage);
 			Controls.Add(ButtonCancel);
 			FormBorderStyle = FormBorderStyle.FixedToolWindow;
 			MaximizeBox = false;
@@ -223,8 +223,8 @@ namespace CatDataCollector.OptionsForm
 			StartPosition = FormStartPosition.CenterParent;
 			Text = "Options";
 			Load += new EventHandler(OptionsForm_Load);
-			GroupBoxLanguage.ResumeLayout(false);
 			GroupBoxDepthUnit.ResumeLayout(false);
+			GroupBoxDateFormat.ResumeLayout(false);
 			GroupBoxTimeAndDate.ResumeLayout(false);
 			GroupBoxTimeAndDate.PerformLayout();
 			ResumeLayout(false);
@@ -249,13 +249,13 @@ namespace CatDataCollector.OptionsForm
 				ComboBoxDateFormat.Items.Clear();
 				// The Tag strings, not the display texts, are what goes to the registry and what
 				// Load matches against.
-				int defineCount = ComboBoxDateFormat.Items.Add(new ComboBoxItem("YYYY/MM/DD", "YYMD"));
-				int localeCount = ComboBoxDateFormat.Items.Add(new ComboBoxItem("YYYY/MM/DD (Local)", "YYMD_Locale"));
+				ComboBoxDateFormat.Items.Add(new ComboBoxItem("YYYY/MM/DD", "YYMD"));
+				ComboBoxDateFormat.Items.Add(new ComboBoxItem("YYYY/MM/DD (Local)", "YYMD_Locale"));
 				ComboBoxDateFormat.Items.Add(new ComboBoxItem("DD/MM/YYYY", "DMY"));
-				int defineCountDMY = ComboBoxDateFormat.Items.Add(new ComboBoxItem("DD/MM/YYYY (Local)", "DMY_Locale"));
+				ComboBoxDateFormat.Items.Add(new ComboBoxItem("DD/MM/YYYY (Local)", "DMY_Locale"));
 				ComboBoxDateFormat.Items.Add(new ComboBoxItem("MM/DD/YYYY", "MDY"));
-				int defineCountMDY = ComboBoxDateFormat.Items.Add(new ComboBoxItem("MM/DD/YYYY (Local)", "MDY_Locale"));
-				int defineCountHyphen = ComboBoxDateFormat.Items.Add(new ComboBoxItem("YYYY-MM-DD", "YYMD_Hyphen"));
+				ComboBoxDateFormat.Items.Add(new ComboBoxItem("MM/DD/YYYY (Local)", "MDY_Locale"));
+				ComboBoxDateFormat.Items.Add(new ComboBoxItem("YYYY-MM-DD", "YYMD_Hyphen"));
 
 				// If no tag matches the stored value, the list is left with no selection, so the
 				// change handler does not run.
@@ -273,9 +273,9 @@ namespace CatDataCollector.OptionsForm
 				// コンボボックス(深さ単位)
 				ComboBoxDepthUnit.Items.Clear();
 				ComboBoxDepthUnit.Items.Add(new ComboBoxItem("Meter", "Meter"));
-				int defineDepthMeter = ComboBoxDepthUnit.Items.Add(new ComboBoxItem("Meter (Local)", "MeterLocale"));
-				int defineDepthFeet = ComboBoxDepthUnit.Items.Add(new ComboBoxItem("Feet", "Feet"));
-				int defineDepthFeetLocale = ComboBoxDepthUnit.Items.Add(new ComboBoxItem("Feet (Local)", "FeetLocale"));
+				ComboBoxDepthUnit.Items.Add(new ComboBoxItem("Meter (Local)", "MeterLocale"));
+				ComboBoxDepthUnit.Items.Add(new ComboBoxItem("Feet", "Feet"));
+				ComboBoxDepthUnit.Items.Add(new ComboBoxItem("Feet (Local)", "FeetLocale"));
 
 				// Setting SelectedItem here fires the depth handler. It finds the stored value
 				// equal and writes nothing.
@@ -320,8 +320,8 @@ namespace CatDataCollector.OptionsForm
 			try {
 				Text = LanguageData.Instance.GetTagFromName("OptionsForm/Title", "Options");
 				GroupBoxTimeAndDate.Text = LanguageData.Instance.GetTagFromName("OptionsForm/GroupBox01", "Time and Date");
-				GroupBoxLanguage.Text = LanguageData.Instance.GetTagFromName("OptionsForm/GroupBox02", "Depth Unit");
-				GroupBoxDepthUnit.Text = LanguageData.Instance.GetTagFromName("OptionsForm/GroupBox03", "DateFormat");
+				GroupBoxDepthUnit.Text = LanguageData.Instance.GetTagFromName("OptionsForm/GroupBox02", "Depth Unit");
+				GroupBoxDateFormat.Text = LanguageData.Instance.GetTagFromName("OptionsForm/GroupBox03", "DateFormat");
 				ButtonCancel.Text = LanguageData.Instance.GetTagFromName("OptionsForm/Button_Cancel", "Close");
 			} catch (Exception ex) {
 				ExceptionLog.Instance.Write("CatDataCollector.OptionsForm.OptionsForm_LanguageUpdate", ex);
@@ -348,7 +348,6 @@ namespace CatDataCollector.OptionsForm
 					// DisplayEvent is only assigned through SetDisplayEvent, which also sets
 					// bChange. Until then a change is saved but the display is not told.
 					if (bChange == true) {
-						string timeZone = Convert.ToString(ComboBoxTimeZone.SelectedItem);
 						DisplayEvent.Invoke(this, new EventArgs());
 					}
 				}
@@ -372,9 +371,8 @@ namespace CatDataCollector.OptionsForm
 				DepthFormat source = Depth.GetFormat(registTag.Tag);
 
 				if (target != source) {
-					bool retUnit = CatRegistry.Instance.SetDepthFormat(registTag.Tag);
+					CatRegistry.Instance.SetDepthFormat(registTag.Tag);
 					if (bChange == true) {
-						string timeZone = Convert.ToString(ComboBoxTimeZone.SelectedItem);
 						DisplayEvent.Invoke(this, new EventArgs());
 					}
 				}
@@ -403,7 +401,7 @@ namespace CatDataCollector.OptionsForm
 				// written and the labels are not updated.
 				if (timeZone != registTag) {
 					// レジストリに登録
-					bool ret = CatRegistry.Instance.SetTimeZone(registTag);
+					CatRegistry.Instance.SetTimeZone(registTag);
 
 					// 現在のタイムゾーン情報を取得
 					TimeZoneInfo local = TimeZoneInfo.Local;

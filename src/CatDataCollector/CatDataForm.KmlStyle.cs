@@ -20,11 +20,11 @@ namespace CatDataCollector
       {
           try
           {
-              string roomRadiusCircleWidth = string.Empty;
-              bool roomRadiusCircleSuccessWidth = CatRegistry.Instance.GetKmlIconScale(ref roomRadiusCircleWidth);
+              string iconScale = string.Empty;
+              CatRegistry.Instance.GetKmlIconScale(ref iconScale);
               // Scales are stored as whole tenths, so a stored "12" gives 1.2. Highlighted styles
               // add 0.2, so that example becomes about 1.4.
-              float roomNormalScale = Convert.ToInt32(roomRadiusCircleWidth) / 10.0F;
+              float iconNormalScale = Convert.ToInt32(iconScale) / 10.0F;
 
               // The colour helpers catch their own errors. A bad colour setting gives a
               // transparent colour and does not stop the export.
@@ -32,16 +32,16 @@ namespace CatDataCollector
               string highlightColour = GetIconHighlightColour();
 
               string specialScale = string.Empty;
-              bool specialScaleSuccess = CatRegistry.Instance.GetKmlSpecialScale(ref specialScale);
+              CatRegistry.Instance.GetKmlSpecialScale(ref specialScale);
               float specialNormalScale = Convert.ToInt32(specialScale) / 10.0F;
 
               string specialNormalColour = GetSpecialNormalColour();
 
               string specialHighlightColour = GetSpecialHighlightColour();
 
-              string lincOpacity = string.Empty;
-              bool lincOpacitySuccess = CatRegistry.Instance.GetKmlLabelColourOpacity(ref lincOpacity);
-              int labelIconNormalOpacity = Convert.ToInt32(lincOpacity);
+              string labelOpacity = string.Empty;
+              CatRegistry.Instance.GetKmlLabelColourOpacity(ref labelOpacity);
+              int labelIconNormalOpacity = Convert.ToInt32(labelOpacity);
 
               //Normal
               string labelNormalColour = createLabelNormalColour();
@@ -52,24 +52,24 @@ namespace CatDataCollector
 
               //Line
               string displayLine = string.Empty;
-              bool displayLineSuccess = CatRegistry.Instance.GetKmlDisplayLine(ref displayLine);
+              CatRegistry.Instance.GetKmlDisplayLine(ref displayLine);
               // Accepts "True" or "False" in any letter case. Other text throws and ends the whole
               // method, and null gives false.
               bool generateLine = Convert.ToBoolean(displayLine);
 
               string lineWidth = string.Empty;
-              bool lineWidthSuccess = CatRegistry.Instance.GetKmlLineWidth(ref lineWidth);
+              CatRegistry.Instance.GetKmlLineWidth(ref lineWidth);
               int lineWidthNumber = Convert.ToInt32(lineWidth);
               string labelLineColour = createLabelLineColour();
 
-              string placemarkerIconSize = string.Empty;
-              CatRegistry.Instance.GetKmlLabelScale(ref placemarkerIconSize);
+              string labelScale = string.Empty;
+              CatRegistry.Instance.GetKmlLabelScale(ref labelScale);
               // This is the label scale, in tenths like the icon scales. It is shared by all four
               // styles, with 0.2 added for the highlighted ones.
-              float labelIconScale = Convert.ToInt32(placemarkerIconSize) / 10.0F;
+              float labelIconScale = Convert.ToInt32(labelScale) / 10.0F;
 
               string iconPath = string.Empty;
-              bool iconPathSuccess = CatRegistry.Instance.GetKmlIconPath(ref iconPath);
+              CatRegistry.Instance.GetKmlIconPath(ref iconPath);
 
               string specialIconPath = string.Empty;
               CatRegistry.Instance.GetKmlSpecialPath(ref specialIconPath);
@@ -86,7 +86,7 @@ namespace CatDataCollector
                   xmlWriter.WriteElementString("color", normalColour);
                   // The invariant culture keeps the decimal point as "." on locales that use a
                   // comma, which KML requires. For example, 1.2 would otherwise be written "1,2".
-                  xmlWriter.WriteElementString("scale", roomNormalScale.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                  xmlWriter.WriteElementString("scale", iconNormalScale.ToString(System.Globalization.CultureInfo.InvariantCulture));
                   xmlWriter.WriteStartElement("Icon");
                   xmlWriter.WriteElementString("href", iconPath);
                   xmlWriter.WriteEndElement();
@@ -119,7 +119,7 @@ namespace CatDataCollector
                   xmlWriter.WriteStartElement("IconStyle");
                   // The highlighted icon is the normal scale plus a fixed 0.2, so it grows by the
                   // same amount whatever the base size.
-                  xmlWriter.WriteElementString("scale", (roomNormalScale + 0.2F).ToString(System.Globalization.CultureInfo.InvariantCulture)); //Resize it
+                  xmlWriter.WriteElementString("scale", (iconNormalScale + 0.2F).ToString(System.Globalization.CultureInfo.InvariantCulture)); //Resize it
                   xmlWriter.WriteElementString("color", highlightColour);
                   xmlWriter.WriteStartElement("Icon");
                   xmlWriter.WriteElementString("href", iconPath);
@@ -285,13 +285,13 @@ namespace CatDataCollector
               int normalGreenNumber = 0;
               int normalBlueNumber = 0;
 
-              bool normalRedSuccess = CatRegistry.Instance.GetKmlIconColourNormalRed(ref normalRed);
+              CatRegistry.Instance.GetKmlIconColourNormalRed(ref normalRed);
               // Convert.ToInt32 throws on an empty or non-numeric string and returns 0 for null. A
               // throw skips the remaining channels and leaves the transparent default.
               normalRedNumber = Convert.ToInt32(normalRed);
-              bool normalGreenSuccess = CatRegistry.Instance.GetKmlIconColourNormalGreen(ref normalGreen);
+              CatRegistry.Instance.GetKmlIconColourNormalGreen(ref normalGreen);
               normalGreenNumber = Convert.ToInt32(normalGreen);
-              bool normalBlueSuccess = CatRegistry.Instance.GetKmlIconColourNormalBlue(ref normalBlue);
+              CatRegistry.Instance.GetKmlIconColourNormalBlue(ref normalBlue);
               normalBlueNumber = Convert.ToInt32(normalBlue);
 
               // KML colours are written alpha first and then blue, green, red, so the channels are
@@ -327,11 +327,11 @@ namespace CatDataCollector
               int highlightGreenNumber = 0;
               int highlightBlueNumber = 0;
 
-              bool highlightRedSuccess = CatRegistry.Instance.GetKmlIconColourHighlightRed(ref highlightRed);
+              CatRegistry.Instance.GetKmlIconColourHighlightRed(ref highlightRed);
               highlightRedNumber = Convert.ToInt32(highlightRed);
-              bool highlightGreenSuccess = CatRegistry.Instance.GetKmlIconColourHighlightGreen(ref highlightGreen);
+              CatRegistry.Instance.GetKmlIconColourHighlightGreen(ref highlightGreen);
               highlightGreenNumber = Convert.ToInt32(highlightGreen);
-              bool highlightBlueSuccess = CatRegistry.Instance.GetKmlIconColourHighlightBlue(ref highlightBlue);
+              CatRegistry.Instance.GetKmlIconColourHighlightBlue(ref highlightBlue);
               highlightBlueNumber = Convert.ToInt32(highlightBlue);
 
               colour = "FF" + highlightBlueNumber.ToString("x02") + highlightGreenNumber.ToString("x02") + highlightRedNumber.ToString("x02");
@@ -362,11 +362,11 @@ namespace CatDataCollector
               int normalGreenNumber = 0;
               int normalBlueNumber = 0;
 
-              bool normalRedSuccess = CatRegistry.Instance.GetKmlSpecialColourNormalRed(ref normalRed);
+              CatRegistry.Instance.GetKmlSpecialColourNormalRed(ref normalRed);
               normalRedNumber = Convert.ToInt32(normalRed);
-              bool normalGreenSuccess = CatRegistry.Instance.GetKmlSpecialColourNormalGreen(ref normalGreen);
+              CatRegistry.Instance.GetKmlSpecialColourNormalGreen(ref normalGreen);
               normalGreenNumber = Convert.ToInt32(normalGreen);
-              bool normalBlueSuccess = CatRegistry.Instance.GetKmlSpecialColourNormalBlue(ref normalBlue);
+              CatRegistry.Instance.GetKmlSpecialColourNormalBlue(ref normalBlue);
               normalBlueNumber = Convert.ToInt32(normalBlue);
 
               colour = "FF" + normalBlueNumber.ToString("x02") + normalGreenNumber.ToString("x02") + normalRedNumber.ToString("x02");
@@ -397,11 +397,11 @@ namespace CatDataCollector
               int highlightGreenNumber = 0;
               int highlightBlueNumber = 0;
 
-              bool highlightRedSuccess = CatRegistry.Instance.GetKmlSpecialColourHighlightRed(ref highlightRed);
+              CatRegistry.Instance.GetKmlSpecialColourHighlightRed(ref highlightRed);
               highlightRedNumber = Convert.ToInt32(highlightRed);
-              bool highlightGreenSuccess = CatRegistry.Instance.GetKmlSpecialColourHighlightGreen(ref highlightGreen);
+              CatRegistry.Instance.GetKmlSpecialColourHighlightGreen(ref highlightGreen);
               highlightGreenNumber = Convert.ToInt32(highlightGreen);
-              bool highlightBlueSuccess = CatRegistry.Instance.GetKmlSpecialColourHighlightBlue(ref highlightBlue);
+              CatRegistry.Instance.GetKmlSpecialColourHighlightBlue(ref highlightBlue);
               highlightBlueNumber = Convert.ToInt32(highlightBlue);
 
               colour = "FF" + highlightBlueNumber.ToString("x02") + highlightGreenNumber.ToString("x02") + highlightRedNumber.ToString("x02");

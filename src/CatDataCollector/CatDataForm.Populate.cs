@@ -181,7 +181,7 @@ namespace CatDataCollector
                     {
 
 
-                        bool success = CatCommon.CatLoggingData.CatData.Instance.ReadLoggingFile(loggingFile);
+                        CatCommon.CatLoggingData.CatData.Instance.ReadLoggingFile(loggingFile);
 
                         int i = 0;
                         int iCount = CatCommon.CatLoggingData.CatData.Instance.LoggingData.UnitLoggingData.Count;

@@ -107,7 +107,6 @@ namespace CatDataCollector.DataCollectionData
     /// <returns>DataCollectionElement found</returns>
     public DataCollectionElement GetElementFromName(string szName)
     {
-      string szElementName = string.Empty;
       // Never returns null. When no name matches, a new element built by the parameterless
       // constructor is returned. With duplicate names, the first match wins.
       DataCollectionElement dcRetValue = new DataCollectionElement();
@@ -150,7 +149,6 @@ namespace CatDataCollector.DataCollectionData
     /// <returns>DataCollectionElement at OverallIndex</returns>
     public DataCollectionElement GetElementFromOverallIndex(int nOverallIndex)
     {
-      string szElementName = string.Empty;
       // Never returns null. When no OverallIndex matches, a new element built by the parameterless
       // constructor is returned.
       DataCollectionElement dcRetValue = new DataCollectionElement();
@@ -215,7 +213,7 @@ namespace CatDataCollector.DataCollectionData
       {
         string szFilePath = string.Empty;
 
-        bool bRet = CatCommon.CatRegistry.CatRegistry.Instance.GetDataFolder(ref szFilePath);
+        CatCommon.CatRegistry.CatRegistry.Instance.GetDataFolder(ref szFilePath);
 
         // The folder path is concatenated directly, so it must end with a directory separator.
         string szCatFile = szFilePath + @"CatDataCollection.xml";
@@ -281,7 +279,7 @@ namespace CatDataCollector.DataCollectionData
       {
         string szFilePath = string.Empty;
 
-        bool bRet = CatCommon.CatRegistry.CatRegistry.Instance.GetDataFolder(ref szFilePath);
+        CatCommon.CatRegistry.CatRegistry.Instance.GetDataFolder(ref szFilePath);
 
         string szCatFile = szFilePath + @"CatDataCollection.xml";
 
@@ -294,12 +292,10 @@ namespace CatDataCollector.DataCollectionData
 
         foreach (XmlNode element in elementList)
         {
-          DataCollectionElement elementToWrite = new DataCollectionElement();
-
           // The first attribute is taken as the name, so "text" must stay the first attribute. A
           // name not in memory gets the values of an element built by the parameterless
           // constructor.
-          elementToWrite = GetElementFromName(element.Attributes[0].Value);
+          DataCollectionElement elementToWrite = GetElementFromName(element.Attributes[0].Value);
 
           foreach (XmlNode child in element.ChildNodes)
           {

@@ -46,9 +46,7 @@ namespace CatDataCollector.DataFilterForm
         {
             get
             {
-                List<string> list = new List<string>();
-                list = treeNodeChecked(Nodes);
-                return list.Count > 0;
+                return treeNodeChecked(Nodes).Count > 0;
             }
         }
 

@@ -25,7 +25,7 @@ namespace CatDataCollector.DataFilterForm
                 if (tvLeft.Level == 2)  // Date
                 {
                     string sDateFormat = string.Empty;
-                    bool bRet = CatRegistry.Instance.GetDateFormat(ref sDateFormat);
+                    CatRegistry.Instance.GetDateFormat(ref sDateFormat);
 
                     // If the date format cannot be read or either text fails to parse, the catch
                     // falls back to text order, so a bad date does not stop the sort.

@@ -1,8 +1,6 @@
 using System;
 using System.Threading;
 using CatCommon.ExceptionLog;
-using CatCommon;
-using CatDataCollector;
 
 namespace CatDataCollector.Export
 {
@@ -46,7 +44,7 @@ namespace CatDataCollector.Export
         {
             if (m_EventStop.WaitOne(0, true))
             {
-                bool iRet = m_EventStopped.Set();
+                m_EventStopped.Set();
                 return true;
             }
             else

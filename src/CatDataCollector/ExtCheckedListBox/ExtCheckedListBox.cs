@@ -28,7 +28,7 @@ namespace CatDataCollector.ExtCheckedListBox
     public ExtCheckedListBox()
     {
       InitializeComponent();
-      this.ItemCheck += new ItemCheckEventHandler(ClbAssetSummary_ItemCheck);
+      this.ItemCheck += new ItemCheckEventHandler(ExtCheckList_ItemCheck);
       this.MouseDown += new MouseEventHandler(ExtCheckList_MouseDown);
       m_bInCheckedMode = false;
     }
@@ -113,7 +113,7 @@ namespace CatDataCollector.ExtCheckedListBox
             {
               bool bChecked = this.GetItemChecked(nSelectedIndex);
               // The copy is appended at nCount. Removing the original leaves it at nCount - 1.
-              int nIndex = this.Items.Add(this.SelectedItem, bChecked);
+              this.Items.Add(this.SelectedItem, bChecked);
               this.Items.RemoveAt((nSelectedIndex));
               this.SetItemChecked((nCount - 1), bChecked);
               this.SelectedIndex = nCount - 1;
@@ -133,7 +133,7 @@ namespace CatDataCollector.ExtCheckedListBox
       try
       {
         m_bInCheckedMode = true;
-        int nIndex = this.Items.Add(item, bChecked);
+        this.Items.Add(item, bChecked);
         m_bInCheckedMode = false;
       }
       catch (Exception ex)
@@ -164,7 +164,7 @@ namespace CatDataCollector.ExtCheckedListBox
       base.OnPaint(pe);
     }
 
-    private void ClbAssetSummary_ItemCheck(object sender, ItemCheckEventArgs e)
+    private void ExtCheckList_ItemCheck(object sender, ItemCheckEventArgs e)
     {
       try
       {
@@ -175,7 +175,7 @@ namespace CatDataCollector.ExtCheckedListBox
       }
       catch (Exception ex)
       {
-        CatCommon.ExceptionLog.ExceptionLog.Instance.Write("Error in ClbAssetSummary_ItemCheck in ExtCheckedListBox", ex);
+        CatCommon.ExceptionLog.ExceptionLog.Instance.Write("Error in ExtCheckList_ItemCheck in ExtCheckedListBox", ex);
       }
     }
 

@@ -101,7 +101,7 @@ namespace CatDataCollector.PleaseWaitForm
                     }
                     else if (e.KeyCode == Keys.F3)
                     {
-                        DialogResult result = MessageBox.Show(Tag.ToString(), "MID", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        MessageBox.Show(Tag.ToString(), "MID", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         e.Handled = true;
                     }
                 }
@@ -128,7 +128,7 @@ namespace CatDataCollector.PleaseWaitForm
                         return;
 
                     MethodInvoker invoke = delegate { m_bClose = bClose; m_xTimer.Enabled = false; DialogResult = DialogResult.OK; };
-                    Object xreturn = Invoke(invoke);
+                    Invoke(invoke);
                 }
                 else
                 {

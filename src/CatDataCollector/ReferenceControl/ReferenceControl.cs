@@ -145,7 +145,7 @@ namespace CatDataCollector.ReferenceControl
             {
                 // Set the control to the log reference control and focus on the possible input
                 this.ActiveControl = tbReference;
-                bool bResult = tbReference.Focus();
+                tbReference.Focus();
                 tbReference.Select(tbReference.Text.Length, 0);
             }
             catch (Exception ex)

@@ -39,7 +39,7 @@ namespace CatDataCollector.ReferenceProcess
             if (!mEventStop.WaitOne(0, true))
                 return false;
 
-            bool ret = mEventStopped.Set();
+            mEventStopped.Set();
             return true;
         }
     }

@@ -213,8 +213,7 @@ namespace CatDataCollector
                                 {
                                     // The GPS date gets its own column, separate from the
                                     // converted RTC date.
-                                    CatCommon.CommonData.Date convertedRTCUTCDate = new CatCommon.CommonData.Date(unitLoggingData.GpsData.Day, unitLoggingData.GpsData.Month, (short)unitLoggingData.GpsData.Year);
-                                    CatCommon.CommonData.Date convertedRTCDate = new CatCommon.CommonData.Date(unitLoggingData.LocatorData.DateRTC.Day, unitLoggingData.LocatorData.DateRTC.Month, unitLoggingData.LocatorData.DateRTC.Year);
+                                    CatCommon.CommonData.Date gpsDate = new CatCommon.CommonData.Date(unitLoggingData.GpsData.Day, unitLoggingData.GpsData.Month, (short)unitLoggingData.GpsData.Year);
 
                                     CatCommon.CommonData.Date newRTCDate = new CatCommon.CommonData.Date();
                                     CatCommon.CommonData.Time newRTCTime = new CatCommon.CommonData.Time();
@@ -292,7 +291,7 @@ namespace CatDataCollector
                                         dr[register3Column] = unitLoggingData.LocatorData.Register3.ToString();
                                         dr[register4Column] = unitLoggingData.LocatorData.Register4.ToString();
 
-                                        rtcDateString = convertedRTCUTCDate.ConvertDateToString(DateFormat);
+                                        rtcDateString = gpsDate.ConvertDateToString(DateFormat);
                                         if (string.IsNullOrEmpty(rtcDateString) == false)
                                         {
                                             dr[gpsDateColumn] = rtcDateString;

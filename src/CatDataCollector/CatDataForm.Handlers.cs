@@ -45,22 +45,22 @@ namespace CatDataCollector
                 // Save the serial number as we are finding data rows
                 string szSerialNumber = string.Empty;
                 //
-                foreach (DataGridViewRow drXMLRow in this.dataGrid.Rows)
+                foreach (DataGridViewRow gridRow in this.dataGrid.Rows)
                 {
                     // Hidden rows are skipped even when selected, so rows that are filtered out
                     // are never tagged.
-                    if (drXMLRow.Selected)
+                    if (gridRow.Selected)
                     {
-                        if (drXMLRow.Visible)
+                        if (gridRow.Visible)
                         {
                             if (string.IsNullOrEmpty(szSerialNumber))
                             {
                                 // The first selected visible row sets the unit whose file is
                                 // updated first.
-                                szSerialNumber = drXMLRow.Cells[this.serialNumberColumn].Value.ToString();
+                                szSerialNumber = gridRow.Cells[this.serialNumberColumn].Value.ToString();
                             }
                             // Strip off any UTC component of the string 
-                            string szTmpDate = drXMLRow.Cells[this.dateColumn].Value.ToString();
+                            string szTmpDate = gridRow.Cells[this.dateColumn].Value.ToString();
                             // Only a "Z" after the first character is cut, together with
                             // everything after it, so the date parses in the form set by the date
                             // format setting. A string starting with "Z" is left as it is.
@@ -73,7 +73,7 @@ namespace CatDataCollector
                             Date tzDate = new Date();
                             tzDate.ConvertStringToDate(szTmpDate, eDateFormat);
 
-                            string[] szTime = drXMLRow.Cells[this.timeColumn].Value.ToString().Split(':');
+                            string[] szTime = gridRow.Cells[this.timeColumn].Value.ToString().Split(':');
                             // The time cell must hold three colon-separated parts, each 0 to 255
                             // for Convert.ToByte. Anything else throws, and the catch ends the
                             // whole pass: units already written stay written, later ones are not
@@ -90,16 +90,16 @@ namespace CatDataCollector
                             // Rows are grouped by runs of the same serial number in grid order. A
                             // unit that shows up again after a different one gets its own read,
                             // update and write.
-                            if (szSerialNumber == drXMLRow.Cells[this.serialNumberColumn].Value.ToString())
+                            if (szSerialNumber == gridRow.Cells[this.serialNumberColumn].Value.ToString())
                             {
                                 // Add all logs together in dateTimeLogs
                                 dateTimeLogs.Add(Tuple.Create(utcDate, utcTime.AsString()));
                                 // The grid cells get the same reference, plant number and free
                                 // text that go to the log file, so the display matches what is
                                 // saved.
-                                drXMLRow.Cells[this.descriptionColumn].Value = this.referenceValue;
-                                drXMLRow.Cells[this.plantNumberColumn].Value = this.plantNumberValue;
-                                drXMLRow.Cells[this.freeTextColumn].Value = this.freeTextValue;
+                                gridRow.Cells[this.descriptionColumn].Value = this.referenceValue;
+                                gridRow.Cells[this.plantNumberColumn].Value = this.plantNumberValue;
+                                gridRow.Cells[this.freeTextColumn].Value = this.freeTextValue;
                             }
                             else
                             {
@@ -122,12 +122,12 @@ namespace CatDataCollector
                                     dateTimeLogs.Clear();
                                     // The current row opens the new run, so it is added here
                                     // rather than lost.
-                                    szSerialNumber = drXMLRow.Cells[this.serialNumberColumn].Value.ToString();
+                                    szSerialNumber = gridRow.Cells[this.serialNumberColumn].Value.ToString();
                                     // And add the latest one to the new list
                                     dateTimeLogs.Add(Tuple.Create(utcDate, utcTime.AsString()));
-                                    drXMLRow.Cells[this.descriptionColumn].Value = this.referenceValue;
-                                    drXMLRow.Cells[this.plantNumberColumn].Value = this.plantNumberValue;
-                                    drXMLRow.Cells[this.freeTextColumn].Value = this.freeTextValue;
+                                    gridRow.Cells[this.descriptionColumn].Value = this.referenceValue;
+                                    gridRow.Cells[this.plantNumberColumn].Value = this.plantNumberValue;
+                                    gridRow.Cells[this.freeTextColumn].Value = this.freeTextValue;
                                 }
                             }
                         }

@@ -249,14 +249,14 @@ namespace CatDataCollector.DataCollectionData
           // SelectSingleNode return null and throws here.
           bool bVisible = System.Convert.ToBoolean(nav.SelectSingleNode(szSelector).Value);
 
-          string szSelector3 = string.Format(CultureInfo.InvariantCulture, "/Root/gDataCollection/DataElement[@text='{0}']/Index/InitialIndex", szElementName);
-          int nInitIndex = System.Convert.ToInt32(nav.SelectSingleNode(szSelector3).Value);
+          string szInitialIndexSelector = string.Format(CultureInfo.InvariantCulture, "/Root/gDataCollection/DataElement[@text='{0}']/Index/InitialIndex", szElementName);
+          int nInitIndex = System.Convert.ToInt32(nav.SelectSingleNode(szInitialIndexSelector).Value);
 
-          string szSelector4 = string.Format(CultureInfo.InvariantCulture, "/Root/gDataCollection/DataElement[@text='{0}']/Index/OverallIndex", szElementName);
-          int nOverallIndex = System.Convert.ToInt32(nav.SelectSingleNode(szSelector4).Value);
+          string szOverallIndexSelector = string.Format(CultureInfo.InvariantCulture, "/Root/gDataCollection/DataElement[@text='{0}']/Index/OverallIndex", szElementName);
+          int nOverallIndex = System.Convert.ToInt32(nav.SelectSingleNode(szOverallIndexSelector).Value);
 
-          string szSelector5 = string.Format(CultureInfo.InvariantCulture, "/Root/gDataCollection/DataElement[@text='{0}']/Index/DisplayIndex", szElementName);
-          int nDisplayIndex = System.Convert.ToInt32(nav.SelectSingleNode(szSelector5).Value);
+          string szDisplayIndexSelector = string.Format(CultureInfo.InvariantCulture, "/Root/gDataCollection/DataElement[@text='{0}']/Index/DisplayIndex", szElementName);
+          int nDisplayIndex = System.Convert.ToInt32(nav.SelectSingleNode(szDisplayIndexSelector).Value);
 
           mDataCollection.Add(new DataCollectionElement(szElementName, bVisible, nInitIndex, nOverallIndex, nDisplayIndex));
         }

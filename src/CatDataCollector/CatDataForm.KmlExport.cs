@@ -197,7 +197,6 @@ namespace CatDataCollector
 				xmlWriter.WriteEndElement();
 				xmlWriter.WriteEndDocument();
 				xmlWriter.Flush();
-				xmlWriter.Close();
 			}
 			catch (Exception ex)
 			{
